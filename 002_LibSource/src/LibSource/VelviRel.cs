@@ -4,7 +4,7 @@ using System.Runtime.Serialization.Json;
 
 namespace MineZa
 {
-    public partial class VelviRel
+    public partial class RsClass
     {
         private bool SetChannelindex_sub(int channel, int enable_flg)
         {

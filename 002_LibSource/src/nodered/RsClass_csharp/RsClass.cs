@@ -68,6 +68,7 @@ namespace MineZa
             GET_TAGSELECT_MASKDATA = 0x39,
             GET_SOFTRESET_UART = 0x3a,
             GET_SOFTRESET_UART_RESPONSE = 0x3b,
+            SET_READWRITE_CH_SELECTOR1 = 0x3b,
             SETW_GPIO_IN_EXEC = 0x3c,
             GET_TEMP_SENSOR = 0x3d,
             SET_OEM_ADDRESS = 0x3e,
