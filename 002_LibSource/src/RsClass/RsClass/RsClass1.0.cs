@@ -335,7 +335,8 @@ namespace MineZa
             {
                 case READING_TYPE_INV: BytesSend[28][4] = (byte)15; break;
                 case READING_TYPE_READ: BytesSend[28][4] = (byte)16; break;
-                case READING_TYPE_LOCK: BytesSend[28][4] = (byte)17; break;
+                case READING_TYPE_WRITE: BytesSend[28][4] = (byte)17; break;
+                case READING_TYPE_LOCK: BytesSend[28][4] = (byte)18; break;
                 case READING_TYPE_KILL: BytesSend[28][4] = (byte)19; break;
                 case READING_TYPE_NXP_KILL: BytesSend[28][4] = (byte)18; break;
             }
