@@ -9,8 +9,7 @@ using System.Media;
 using Microsoft.Win32;
 using System.Threading;
 
-using LLRP;
-using RsClass;
+using MineZa;
 
 namespace Example
 {

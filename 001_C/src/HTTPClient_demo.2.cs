@@ -11,7 +11,7 @@ using System.Threading;
 using System.Text;
 using System.Reflection;
 
-using RsClass;
+using MineZa;
 using System.Linq;
 namespace Example
 {
@@ -568,7 +568,7 @@ namespace Example
 			//		1スレッドのみの動作とするためにロック
 			bool lockckTaken = false;
 			try {
-				Monitor.Enter(oHttpRequest = this.g_http_get_lockObject, ref lockckTaken);
+				Monitor.Enter(oHttpRequest = g_http_get_lockObject, ref lockckTaken);
 
 				int response_code=9999;	// 9999 = 想定外の response
 

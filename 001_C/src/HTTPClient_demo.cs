@@ -40,6 +40,7 @@ namespace Example
 			exeName = exeName.Substring(0, exeName.IndexOf("."));
 			String logFileName = logFile + Path.GetFileNameWithoutExtension(exeName) + ".log";
 			StreamWriter sw = new StreamWriter(logFileName, false, Encoding.GetEncoding("shift_jis"));
+			sw.AutoFlush = true;
 			g_stream_log_sync = TextWriter.Synchronized(sw);
 
 			// Demo用iniファイル

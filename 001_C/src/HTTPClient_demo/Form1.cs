@@ -10,11 +10,6 @@ using System.Net.NetworkInformation;
 using System.Media;
 using System.Reflection;
 
-using LLRP.DataType;
-using LLRP.Constants;
-using LLRP.Parameter;
-using LLRP.Message;
-using LLRP.Util;
 
 
 namespace Example
@@ -399,7 +394,7 @@ namespace Example
                 {
                     this.Invoke(new MethodInvoker(delegate
                     {
-                        ReadPanel_label1.Text = "Killコマンド送信： " + g_contextMenu7_read_EPC_kill;
+                        ReadPanel_label1.Text = "Killコマンド送信： " + g_contextMenu7_read_EPC;
 
                         ReadPanel_label3.Text = "Killコマンド送信回数：" + cnt + "";
 
@@ -617,7 +612,7 @@ namespace Example
         void sound_play_if_read()
         {
             if (g_in_out_playing_TickCount == 0)
-                g_in_out_playing_TickCount = RsClass.RsClass.GetTickCount();            // 起動後のリード時間測定用
+                g_in_out_playing_TickCount = GetTickCount();            // 起動後のリード時間測定用
             if (g_readstatus == 1)
             {
                 // Play()という音を出す。めちゃくちゃ重い！ 捕捉する度に行うと他の処理がブロックぎみ
@@ -628,7 +623,7 @@ namespace Example
                     if (g_demo_wav != null)
                     {
                         // 最初の1.5秒は鳴らさない
-                        if(RsClass.RsClass.CalcTickSpan(RsClass.RsClass.GetTickCount(), g_in_out_playing_TickCount) >= 1500)
+                        if(CalcTickSpan(GetTickCount(), g_in_out_playing_TickCount) >= 1500)
                         {
                             g_demo_wav.Play();		// ★ これが重い
                         }

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using System.Media;
 using Example;
 using Example.Properties;
-using RsClass;
+using MineZa;
 
 namespace Example
 {
@@ -235,7 +235,7 @@ namespace Example
                                 if (zeroCnt11y == 0 && zeroCnt11t >= g_T_param) { //各アルゴリズムでTRUE。
                                     if (g_in_wav != null) {
                                         g_in_wav.Play();
-                                        g_in_out_playing_TickCount = RsClass.RsClass.GetTickCount();
+                                        g_in_out_playing_TickCount = GetTickCount();
                                         taglist[ii].LastEvent = "最終入室時刻 " + DateTime.Now.ToString("HH:mm:ss");
                                     }
                                     if (g_Z_param > 0) {
@@ -288,7 +288,7 @@ namespace Example
                                 if (zeroCnt21y >= g_T_param && zeroCnt21t == 0) { //各アルゴリズムでTRUE。
                                     if (g_out_wav != null) {
                                         g_out_wav.Play();
-                                        g_in_out_playing_TickCount = RsClass.RsClass.GetTickCount();
+                                        g_in_out_playing_TickCount = GetTickCount();
                                         taglist[ii].LastEvent = "最終退室時刻 " + DateTime.Now.ToString("HH:mm:ss");
                                     }
                                     if (g_Z_param > 0) {

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Reflection;
 using System.Collections.Generic;
 
-using RsClassLibrary;
+using MineZa;
 
 
 namespace Example
@@ -170,6 +170,7 @@ namespace Example
         private static bool g_contextMenu4_write_flg = false;
         private static string g_contextMenu4_read_EPC = "";
         private static string g_contextMenu4_write_DATA = "";
+        private static string g_contextMenu4_buf = "";
         private static bool g_ReadPanel_Continue_flg = false;
         // PASSWORD書込用パラメータ
         private static bool g_contextMenu5_read_flg = false;
@@ -237,5 +238,229 @@ public class SENSOR_TAGLIST
     {
         get { return m_ill; }
         set { m_ill = value; }
+    }
+}
+
+public class TAGLIST
+{
+    private string m_Epc;
+    private string m_UserMemory;
+    private string m_TID;
+    private string m_APassword;
+    private string m_KPassword;
+    private string m_Comment;
+    private string m_ArrayText;
+    private string m_LastEvent;
+    private int m_MaxCnt;
+    private int m_Cnt;
+    private int m_Rssi;
+    private int m_Phase;
+    private int m_Seen;
+    private int m_UnSeen;
+    private int m_listViewID;
+    private int m_RegFilter;
+    private int m_Antenna;
+    private int m_Channel;
+    private int m_Status;
+    private int m_StatusKeepCnt;
+    private int[] m_Array;
+    public string Epc
+    {
+        get { return m_Epc; }
+        set { m_Epc = value; }
+    }
+    public string UserMemory
+    {
+        get { return m_UserMemory; }
+        set { m_UserMemory = value; }
+    }
+    public string TID
+    {
+        get { return m_TID; }
+        set { m_TID = value; }
+    }
+    public string APassword
+    {
+        get { return m_APassword; }
+        set { m_APassword = value; }
+    }
+    public string KPassword
+    {
+        get { return m_KPassword; }
+        set { m_KPassword = value; }
+    }
+    public string Comment
+    {
+        get { return m_Comment; }
+        set { m_Comment = value; }
+    }
+    public string ArrayText
+    {
+        get { return m_ArrayText; }
+        set { m_ArrayText = value; }
+    }
+    public string LastEvent
+    {
+        get { return m_LastEvent; }
+        set { m_LastEvent = value; }
+    }
+    public int MaxCnt
+    {
+        get { return m_MaxCnt; }
+        set { m_MaxCnt = value; }
+    }
+    public int Cnt
+    {
+        get { return m_Cnt; }
+        set { m_Cnt = value; }
+    }
+    public int Rssi
+    {
+        get { return m_Rssi; }
+        set { m_Rssi = value; }
+    }
+    public int Phase
+    {
+        get { return m_Phase; }
+        set { m_Phase = value; }
+    }
+    public int Seen
+    {
+        get { return m_Seen; }
+        set { m_Seen = value; }
+    }
+    public int UnSeen
+    {
+        get { return m_UnSeen; }
+        set { m_UnSeen = value; }
+    }
+    public int listViewID
+    {
+        get { return m_listViewID; }
+        set { m_listViewID = value; }
+    }
+    public int RegFilter
+    {
+        get { return m_RegFilter; }
+        set { m_RegFilter = value; }
+    }
+    public int Antenna
+    {
+        get { return m_Antenna; }
+        set { m_Antenna = value; }
+    }
+    public int Channel
+    {
+        get { return m_Channel; }
+        set { m_Channel = value; }
+    }
+    public int Status
+    {
+        get { return m_Status; }
+        set { m_Status = value; }
+    }
+    public int StatusKeepCnt
+    {
+        get { return m_StatusKeepCnt; }
+        set { m_StatusKeepCnt = value; }
+    }
+    public int[] Array
+    {
+        get { return m_Array; }
+        set { m_Array = value; }
+    }
+}
+
+public class LISTVIEW1_BUF
+{
+    private string m_No;
+    private string m_EPC;
+    private string m_ReadCnt;
+    private string m_ReadCntBar;
+    private string m_rssi;
+    private string m_rssiBar;
+    private string m_Comment;
+    private string m_UserMemory;
+    private string m_TID;
+    private string m_APassword;
+    private string m_KPassword;
+    private string m_Antenna;
+    private string m_Channel;
+    private string m_LastEvent;
+    private int m_UnSeen;
+    public string No
+    {
+        get { return m_No; }
+        set { m_No = value; }
+    }
+    public string EPC
+    {
+        get { return m_EPC; }
+        set { m_EPC = value; }
+    }
+    public string ReadCnt
+    {
+        get { return m_ReadCnt; }
+        set { m_ReadCnt = value; }
+    }
+    public string ReadCntBar
+    {
+        get { return m_ReadCntBar; }
+        set { m_ReadCntBar = value; }
+    }
+    public string rssi
+    {
+        get { return m_rssi; }
+        set { m_rssi = value; }
+    }
+    public string rssiBar
+    {
+        get { return m_rssiBar; }
+        set { m_rssiBar = value; }
+    }
+    public string Comment
+    {
+        get { return m_Comment; }
+        set { m_Comment = value; }
+    }
+    public string UserMemory
+    {
+        get { return m_UserMemory; }
+        set { m_UserMemory = value; }
+    }
+    public string TID
+    {
+        get { return m_TID; }
+        set { m_TID = value; }
+    }
+    public string APassword
+    {
+        get { return m_APassword; }
+        set { m_APassword = value; }
+    }
+    public string KPassword
+    {
+        get { return m_KPassword; }
+        set { m_KPassword = value; }
+    }
+    public string Antenna
+    {
+        get { return m_Antenna; }
+        set { m_Antenna = value; }
+    }
+    public string Channel
+    {
+        get { return m_Channel; }
+        set { m_Channel = value; }
+    }
+    public string LastEvent
+    {
+        get { return m_LastEvent; }
+        set { m_LastEvent = value; }
+    }
+    public int UnSeen
+    {
+        get { return m_UnSeen; }
+        set { m_UnSeen = value; }
     }
 }

@@ -39,6 +39,7 @@ namespace Example
         private const int WM_SYSCOMMAND = 0x0112;
         private const int SC_MOVE       = 0xF010;
         private const int SC_SIZE       = 0xF000;
+        private const int HTCAPTION     = 0x0002;
 
         private const int ARRAY_SIZE = 40;
         #endregion
@@ -104,6 +105,8 @@ namespace Example
             CheckBox SetPanel_chkAnt5;
             CheckBox SetPanel_chkAnt6;
             CheckBox SetPanel_chkPsave;
+            CheckBox SetPanel_chkado;
+            CheckBox SetPanel_chkChannel;
             GroupBox SetPanel;
             ComboBox SetPanel_cmbCycle;
             Label SetPanel_lblCycle;
@@ -163,6 +166,10 @@ namespace Example
             Label UserPanel_lblMemory;
             Label ReadPanel_lblTitle;
             Label ReadPanel_lblResut;
+            Label ReadPanel_label1 { get { return ReadPanel_lblTitle; } }
+            Label ReadPanel_ResultText { get { return ReadPanel_lblResut; } }
+            Label ReadPanel_label3;
+            Label ReadPanel_label4;
             Label EpcPanel_lblTitle;
             Label UserPanel_lblTitle;
             Label UserPanel_lblBytes;
@@ -234,6 +241,9 @@ namespace Example
 
             Panel SensorTag_panel;
             Label SensorTag_label;
+            Label label4 { get { return SensorTag_label; } }
+            Label label8;
+            Panel panel1;
 
             Button SetPanel_btnOthers;
             Button SetPanel_btnDir;

@@ -3,8 +3,6 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using LLRP;
-using LLRP.Base;
 using System.Linq;
 
 namespace Example

@@ -3,7 +3,6 @@ using System.IO;
 using System.Text;
 using System.Drawing;
 using System.Windows.Forms;
-using LLRP;
 using MineZa;
 using System.IO.Ports;
 

@@ -50,6 +50,8 @@ namespace Example
             this.SetPanel_chkAnt5 = new CheckBox();
             this.SetPanel_chkAnt6 = new CheckBox();
             this.SetPanel_chkPsave = new CheckBox();
+            this.SetPanel_chkado = new CheckBox();
+            this.SetPanel_chkChannel = new CheckBox();
             this.SetPanel = new GroupBox();
             this.SetPanel_RadioDirection = new RadioButton();
             this.SetPanel_RadioMargin = new RadioButton();
@@ -98,6 +100,8 @@ namespace Example
             this.ReadPanel_ContinueButton = new Button();
             this.ReadPanel_lblTitle = new Label();
             this.ReadPanel_lblResut = new Label();
+            this.ReadPanel_label3 = new Label();
+            this.ReadPanel_label4 = new Label();
             this.CmdPanel = new Panel();
             this.CmdPanel_Btn1 = new Button();
             this.CmdPanel_Btn2 = new Button();
@@ -190,6 +194,8 @@ namespace Example
             this.KillPanel_OkButton = new Button();
             this.SensorTag_panel = new Panel();
             this.SensorTag_label = new Label();
+            this.label8 = new Label();
+            this.panel1 = new Panel();
             this.SetPanel_cmbUsr = new ComboBox();
             this.SetPanel_cmbTid = new ComboBox();
             this.SetPanel_cmbRsv = new ComboBox();
@@ -616,6 +622,16 @@ namespace Example
             this.SetPanel_chkPsave.UseVisualStyleBackColor = true;
             this.SetPanel_chkPsave.CheckStateChanged += new EventHandler(this.SetPanel_chkPsave_CheckStateChanged);
             // 
+            // SetPanel_chkado
+            // 
+            this.SetPanel_chkado.Name = "SetPanel_chkado";
+            this.SetPanel_chkado.Visible = false;
+            // 
+            // SetPanel_chkChannel
+            // 
+            this.SetPanel_chkChannel.Name = "SetPanel_chkChannel";
+            this.SetPanel_chkChannel.Visible = false;
+            // 
             // SetPanel
             // 
             this.SetPanel.Controls.Add(this.SetPanel_RadioDirection);
@@ -641,6 +657,8 @@ namespace Example
             this.SetPanel.Controls.Add(this.SetPanel_chkAnt5);
             this.SetPanel.Controls.Add(this.SetPanel_chkAnt6);
             this.SetPanel.Controls.Add(this.SetPanel_chkPsave);
+            this.SetPanel.Controls.Add(this.SetPanel_chkado);
+            this.SetPanel.Controls.Add(this.SetPanel_chkChannel);
             this.SetPanel.Controls.Add(this.SetPanel_lblIpAddress);
             this.SetPanel.Controls.Add(this.SetPanel_lblIpAddress2);
             this.SetPanel.Controls.Add(this.SetPanel_lblReadMode);
@@ -1187,6 +1205,8 @@ namespace Example
             this.ReadPanel.Controls.Add(this.ReadPanel_ContinueButton);
             this.ReadPanel.Controls.Add(this.ReadPanel_lblTitle);
             this.ReadPanel.Controls.Add(this.ReadPanel_lblResut);
+            this.ReadPanel.Controls.Add(this.ReadPanel_label3);
+            this.ReadPanel.Controls.Add(this.ReadPanel_label4);
             this.ReadPanel.Location = new Point(26, 240);
             this.ReadPanel.Name = "ReadPanel";
             this.ReadPanel.Size = new Size(570, 200);
@@ -1238,6 +1258,20 @@ namespace Example
             this.ReadPanel_lblResut.Name = "ReadPanel_lblResut";
             this.ReadPanel_lblResut.Size = new Size(450, 150);
             this.ReadPanel_lblResut.TabIndex = 114;
+            // 
+            // ReadPanel_label3
+            // 
+            this.ReadPanel_label3.AutoSize = true;
+            this.ReadPanel_label3.Font = new Font("メイリオ", 11.07692F);
+            this.ReadPanel_label3.Location = new Point(20, 47);
+            this.ReadPanel_label3.Name = "ReadPanel_label3";
+            // 
+            // ReadPanel_label4
+            // 
+            this.ReadPanel_label4.AutoSize = true;
+            this.ReadPanel_label4.Font = new Font("メイリオ", 11.07692F);
+            this.ReadPanel_label4.Location = new Point(250, 47);
+            this.ReadPanel_label4.Name = "ReadPanel_label4";
             // 
             // CmdPanel
             // 
@@ -2320,6 +2354,7 @@ namespace Example
             // 
             this.SensorTag_panel.BorderStyle = BorderStyle.FixedSingle;
             this.SensorTag_panel.Controls.Add(this.SensorTag_label);
+            this.SensorTag_panel.Controls.Add(this.label8);
             this.SensorTag_panel.Location = new Point(112, 273);
             this.SensorTag_panel.Name = "SensorTag_panel";
             this.SensorTag_panel.Size = new Size(899, 100);
@@ -2335,6 +2370,13 @@ namespace Example
             this.SensorTag_label.Name = "SensorTag_label";
             this.SensorTag_label.Size = new Size(0, 41);
             this.SensorTag_label.TabIndex = 36;
+            // 
+            // label8
+            // 
+            this.label8.AutoSize = true;
+            this.label8.Font = new Font("メイリオ", 11.07692F);
+            this.label8.Location = new Point(16, 70);
+            this.label8.Name = "label8";
             // 
             // SetPanel_cmbUsr
             // 
@@ -2880,6 +2922,12 @@ namespace Example
             this.DirPanel_cmbX.Size = new Size(130, 31);
             this.DirPanel_cmbX.TabIndex = 625;
             this.DirPanel_cmbX.SelectedIndexChanged += new EventHandler(this.DirPanel_cmbX_SelectedIndexChanged);
+            // 
+            // panel1
+            // 
+            this.panel1.Location = new Point(0, 660);
+            this.panel1.Name = "panel1";
+            this.panel1.Size = new Size(1280, 50);
             // 
             // Form1
             // 

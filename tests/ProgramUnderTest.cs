@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    // The program HTTPClient_demo as a user runs it: a copy of its output folder as working folder, its shipped ini
+    // with the given "key=value" changes, and Form1 shown on a UI thread of its own in an AppDomain of its own
+    // (so its static fields start fresh each time). Message boxes are closed at once and their texts kept.
+    public sealed class ProgramUnderTest : IDisposable
+    {
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "prog_" + Guid.NewGuid().ToString("N"));
+        readonly AppDomain domain;
+        readonly FormHost host;
+
+        public ProgramUnderTest(params string[] iniChanges)
+        {
+            string output = Path.Combine(ModuleLine.RepoRoot, "001_C", "bin", "Debug", "net48");
+            Directory.CreateDirectory(Dir);
+            foreach (string file in Directory.GetFiles(output))
+                if (file.EndsWith(".dll") || file.EndsWith(".exe") || file.EndsWith(".config")) File.Copy(file, Path.Combine(Dir, Path.GetFileName(file)));
+            File.Copy(typeof(FormHost).Assembly.Location, Path.Combine(Dir, "Tests.dll"), true);
+            string ini = File.ReadAllText(Path.Combine(ModuleLine.RepoRoot, "001_C", "HTTPClient_demo.ini"));
+            foreach (string change in iniChanges)      // "key=value" sets a key, "key" removes it
+                ini = Regex.Replace(ini, "^" + change.Split('=')[0] + "=.*(\n|$)", change.Contains("=") ? change.Replace("$", "$$") + "\n" : "", RegexOptions.Multiline);
+            File.WriteAllText(IniPath, ini);
+
+            Environment.CurrentDirectory = Dir;
+            domain = AppDomain.CreateDomain("HTTPClient_demo.exe", null, new AppDomainSetup { ApplicationBase = Dir + "/" });
+            host = (FormHost)domain.CreateInstanceAndUnwrap("Tests", typeof(FormHost).FullName);
+            host.Start();
+        }
+
+        public string IniPath { get { return Path.Combine(Dir, "HTTPClient_demo.ini"); } }
+        public string[] Messages { get { return host.Messages; } }
+
+        // "name" or "name.Member.Member": a field or property of Form1 (static or not), then members of that value
+        public object Get(string path) { return host.Get(path); }
+        public void Set(string path, object value) { host.Set(path, value); }
+        // a method of Form1, run on its UI thread (as its event handlers are)
+        public object Call(string method, params object[] args) { return host.Call(method, args); }
+
+        // waits until condition() holds, polling; false after the timeout
+        public static bool WaitFor(Func<bool> condition, int timeoutMs = 20000)
+        {
+            for (int waited = 0; waited < timeoutMs; waited += 100)
+            {
+                if (condition()) return true;
+                Thread.Sleep(100);
+            }
+            return condition();
+        }
+
+        public string ReadLog(string name)
+        {
+            using (var stream = new FileStream(Path.Combine(Dir, name), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                return new StreamReader(stream, System.Text.Encoding.GetEncoding("shift_jis")).ReadToEnd();
+        }
+
+        public void Close() { host.Close(); }
+
+        public void Dispose()
+        {
+            host.Close();
+            AppDomain.Unload(domain);
+            Environment.CurrentDirectory = Path.GetTempPath();
+            try { Directory.Delete(Dir, true); } catch (IOException) { }
+        }
+    }
+
+    // Lives in the program's AppDomain.
+    public class FormHost : MarshalByRefObject
+    {
+        Form form;
+        Thread ui;
+        readonly List<string> messages = new List<string>();
+        System.Threading.Timer closer;
+
+        public string[] Messages { get { lock (messages) return messages.ToArray(); } }
+
+        public void Start()
+        {
+            var shown = new ManualResetEvent(false);
+            closer = new System.Threading.Timer(_ => CloseMessageBoxes(), null, 200, 200);
+            ui = new Thread(() =>
+            {
+                form = (Form)Activator.CreateInstance(Type.GetType("Example.Form1, HTTPClient_demo"));
+                form.Shown += (s, e) => shown.Set();
+                form.FormClosed += (s, e) => shown.Set();
+                Application.Run(form);
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            shown.WaitOne(60000);
+        }
+
+        void CloseMessageBoxes()
+        {
+            foreach (Form open in new System.Collections.ArrayList(Application.OpenForms))
+            {
+                FieldInfo text = open.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                if (text == null || !open.IsHandleCreated) continue;
+                lock (messages)
+                {
+                    if (open.Tag == null) messages.Add((string)text.GetValue(open));
+                    open.Tag = "closed";
+                }
+                open.BeginInvoke(new MethodInvoker(open.Close));
+            }
+        }
+
+        const BindingFlags ALL = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+        object OnUi(Func<object> f)
+        {
+            object result = null;
+            form.Invoke(new MethodInvoker(() => result = f()));
+            return result;
+        }
+
+        object Resolve(string[] names, int count)
+        {
+            object value = form;
+            for (int i = 0; i < count; i++)
+            {
+                Type type = value.GetType();
+                FieldInfo field = type.GetField(names[i], ALL);
+                value = field != null ? field.GetValue(value) : type.GetProperty(names[i], ALL).GetValue(value, null);
+            }
+            return value;
+        }
+
+        public object Get(string path)
+        {
+            string[] names = path.Split('.');
+            return OnUi(() => Resolve(names, names.Length));
+        }
+
+        public void Set(string path, object value)
+        {
+            string[] names = path.Split('.');
+            OnUi(() =>
+            {
+                object owner = Resolve(names, names.Length - 1);
+                string last = names[names.Length - 1];
+                FieldInfo field = owner.GetType().GetField(last, ALL);
+                if (field != null) field.SetValue(owner, value);
+                else owner.GetType().GetProperty(last, ALL).SetValue(owner, value, null);
+                return null;
+            });
+        }
+
+        public object Call(string method, object[] args)
+        {
+            return OnUi(() => form.GetType().GetMethod(method, ALL).Invoke(form, args));
+        }
+
+        public void Close()
+        {
+            if (ui == null) return;
+            if (ui.IsAlive && form.IsHandleCreated) form.BeginInvoke(new MethodInvoker(form.Close));
+            ui.Join(30000);
+            closer.Dispose();
+            ui = null;
+        }
+
+        public override object InitializeLifetimeService() { return null; }
+    }
+}
