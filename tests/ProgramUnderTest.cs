@@ -26,7 +26,8 @@ namespace Tests
             Directory.CreateDirectory(Dir);
             foreach (string file in Directory.GetFiles(output))
                 if (file.EndsWith(".dll") || file.EndsWith(".exe") || file.EndsWith(".config")) File.Copy(file, Path.Combine(Dir, Path.GetFileName(file)));
-            File.Copy(typeof(FormHost).Assembly.Location, Path.Combine(Dir, "Tests.dll"), true);
+            foreach (string dll in new[] { "Tests.dll", "xunit.core.dll", "xunit.abstractions.dll" })
+                File.Copy(Path.Combine(ModuleLine.RepoRoot, "tests", "bin", "Debug", "net48", dll), Path.Combine(Dir, dll), true);
             string ini = File.ReadAllText(Path.Combine(ModuleLine.RepoRoot, "001_C", "HTTPClient_demo.ini"));
             foreach (string change in iniChanges)      // "key=value" sets a key, "key" removes it
                 ini = Regex.Replace(ini, "^" + change.Split('=')[0] + "=.*(\n|$)", change.Contains("=") ? change.Replace("$", "$$") + "\n" : "", RegexOptions.Multiline);
@@ -46,6 +47,8 @@ namespace Tests
         public void Set(string path, object value) { host.Set(path, value); }
         // a method of Form1, run on its UI thread (as its event handlers are)
         public object Call(string method, params object[] args) { return host.Call(method, args); }
+        // the texts of a ListView's rows, a string[] of sub-item texts per row
+        public string[][] Rows(string listView) { return host.Rows(listView); }
 
         // waits until condition() holds, polling; false after the timeout
         public static bool WaitFor(Func<bool> condition, int timeoutMs = 20000)
@@ -159,7 +162,23 @@ namespace Tests
 
         public object Call(string method, object[] args)
         {
-            return OnUi(() => form.GetType().GetMethod(method, ALL).Invoke(form, args));
+            MethodInfo info = Array.Find(form.GetType().GetMethods(ALL), m => m.Name == method && m.GetParameters().Length == args.Length);
+            return OnUi(() => info.Invoke(form, args));
+        }
+
+        public string[][] Rows(string listView)
+        {
+            return (string[][])OnUi(() =>
+            {
+                var rows = new List<string[]>();
+                foreach (ListViewItem item in ((ListView)Resolve(new[] { listView }, 1)).Items)
+                {
+                    var texts = new List<string>();
+                    foreach (ListViewItem.ListViewSubItem sub in item.SubItems) texts.Add(sub.Text);
+                    rows.Add(texts.ToArray());
+                }
+                return rows.ToArray();
+            });
         }
 
         public void Close()

@@ -720,7 +720,7 @@ namespace Example
                     Log_WriteLine("update_listview1_text() loop_cnt=" + g_UpdateListView_loop_cnt + " Array=" + taglist[i].ArrayText);
                 }
 
-                copy_taglist2listView1_buf(i);
+                lock (g_copy_taglist_lockObject) copy_taglist2listView1_buf(i);
 
                 g_total_cnt += taglist[i].MaxCnt;
                 Total_taglist_Cnt += taglist[i].Cnt;
@@ -760,8 +760,12 @@ namespace Example
                 if ((g_UpdateListView_loop_cnt % 2) != 0) return;
             }
 
+            lblTotalSeconds_text_x = "( 経過秒数： " + g_total_sec_host + "秒 )　合計リード数：" + g_total_cnt + "　リード数/秒：" + g_cnt_per_sec;
             // BeginInvokeで高速化
             this.BeginInvoke(new MethodInvoker(delegate {
+                lock (g_copy_taglist_lockObject) copy_listView1_buf2listView1();
+                lblTotalReadsTxt.Text = "合計リスト数：" + g_listView1_buf_Count;
+                lblActiveReads.Text = "(アクティブ：" + ActiveCnt + ")";
                 lblTotalSeconds.Text = lblTotalSeconds_text_x;
             }));
         }

@@ -547,7 +547,7 @@ namespace Example
             this.SetPanel_chkAnt1.TabIndex = 20;
             this.SetPanel_chkAnt1.Text = "1";
             this.SetPanel_chkAnt1.UseVisualStyleBackColor = true;
-            this.SetPanel_chkAnt1.CheckStateChanged += new EventHandler(this.SetPanel_chkAnt1_CheckStateChanged);
+            this.SetPanel_chkAnt1.CheckedChanged += new EventHandler(this.SetPanel_chkAnt1_CheckStateChanged);
             // 
             // SetPanel_chkAnt2
             // 
@@ -559,7 +559,7 @@ namespace Example
             this.SetPanel_chkAnt2.TabIndex = 20;
             this.SetPanel_chkAnt2.Text = "2";
             this.SetPanel_chkAnt2.UseVisualStyleBackColor = true;
-            this.SetPanel_chkAnt2.CheckStateChanged += new EventHandler(this.SetPanel_chkAnt2_CheckStateChanged);
+            this.SetPanel_chkAnt2.CheckedChanged += new EventHandler(this.SetPanel_chkAnt2_CheckStateChanged);
             // 
             // SetPanel_chkAnt3
             // 
@@ -571,7 +571,7 @@ namespace Example
             this.SetPanel_chkAnt3.TabIndex = 20;
             this.SetPanel_chkAnt3.Text = "3";
             this.SetPanel_chkAnt3.UseVisualStyleBackColor = true;
-            this.SetPanel_chkAnt3.CheckStateChanged += new EventHandler(this.SetPanel_chkAnt3_CheckStateChanged);
+            this.SetPanel_chkAnt3.CheckedChanged += new EventHandler(this.SetPanel_chkAnt3_CheckStateChanged);
             // 
             // SetPanel_chkAnt4
             // 
@@ -583,7 +583,7 @@ namespace Example
             this.SetPanel_chkAnt4.TabIndex = 20;
             this.SetPanel_chkAnt4.Text = "4";
             this.SetPanel_chkAnt4.UseVisualStyleBackColor = true;
-            this.SetPanel_chkAnt4.CheckStateChanged += new EventHandler(this.SetPanel_chkAnt4_CheckStateChanged);
+            this.SetPanel_chkAnt4.CheckedChanged += new EventHandler(this.SetPanel_chkAnt4_CheckStateChanged);
             // 
             // SetPanel_chkAnt5
             // 
@@ -595,7 +595,7 @@ namespace Example
             this.SetPanel_chkAnt5.TabIndex = 20;
             this.SetPanel_chkAnt5.Text = "5";
             this.SetPanel_chkAnt5.UseVisualStyleBackColor = true;
-            this.SetPanel_chkAnt5.CheckStateChanged += new EventHandler(this.SetPanel_chkAnt5_CheckStateChanged);
+            this.SetPanel_chkAnt5.CheckedChanged += new EventHandler(this.SetPanel_chkAnt5_CheckStateChanged);
             // 
             // SetPanel_chkAnt6
             // 
@@ -607,7 +607,7 @@ namespace Example
             this.SetPanel_chkAnt6.TabIndex = 20;
             this.SetPanel_chkAnt6.Text = "6";
             this.SetPanel_chkAnt6.UseVisualStyleBackColor = true;
-            this.SetPanel_chkAnt6.CheckStateChanged += new EventHandler(this.SetPanel_chkAnt6_CheckStateChanged);
+            this.SetPanel_chkAnt6.CheckedChanged += new EventHandler(this.SetPanel_chkAnt6_CheckStateChanged);
             // 
             // SetPanel_chkPsave
             // 
@@ -620,7 +620,7 @@ namespace Example
             this.SetPanel_chkPsave.Text = "省電力";
             this.toolTip1.SetToolTip(this.SetPanel_chkPsave, "省電力を有効にすると、応答がない状態で読取を続けた時に自動的に送信時間を短くします。LLRPでは機能しません。");
             this.SetPanel_chkPsave.UseVisualStyleBackColor = true;
-            this.SetPanel_chkPsave.CheckStateChanged += new EventHandler(this.SetPanel_chkPsave_CheckStateChanged);
+            this.SetPanel_chkPsave.CheckedChanged += new EventHandler(this.SetPanel_chkPsave_CheckStateChanged);
             // 
             // SetPanel_chkado
             // 
@@ -1752,7 +1752,7 @@ namespace Example
             this.OthersPanel_chk_listview_per_ant.Text = "タグリストの表示をアンテナ毎に分ける";
             this.toolTip1.SetToolTip(this.OthersPanel_chk_listview_per_ant, "チェックを無効にするとタグリストはEPC毎に1行となります。チェックを有効にするとタグリストはEPCおよびアンテナ毎に1行になります。");
             this.OthersPanel_chk_listview_per_ant.UseVisualStyleBackColor = true;
-            this.OthersPanel_chk_listview_per_ant.CheckStateChanged += new EventHandler(this.OthersPanel_chk_listview_per_ant_CheckStateChanged);
+            this.OthersPanel_chk_listview_per_ant.CheckedChanged += new EventHandler(this.OthersPanel_chk_listview_per_ant_CheckStateChanged);
             // 
             // OthersPanel_lblSens
             // 
