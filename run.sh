@@ -28,4 +28,5 @@ esac
 sed -i "s/^ip_address=.*/ip_address=$ip/" "$out/HTTPClient_demo.ini"
 cd "$out"
 if [ -n "$DISPLAY" ]; then x=; else x="xvfb-run -a"; fi
-LD_PRELOAD=$preload $x mono HTTPClient_demo.exe
+[ -z "$preload" ] || export LD_PRELOAD=$preload
+$x mono HTTPClient_demo.exe

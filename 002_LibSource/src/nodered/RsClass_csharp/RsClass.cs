@@ -556,6 +556,8 @@ namespace MineZa
 
         public void Process_index4_html(ref string http_response)
         {
+            g_http_recv_url = "";                    // 前回のAPI要求のURL・パラメータを引き継がない
+            clear_NewSeting_p_name_and_p_value();
 
             if (g_LOG_INFO)
             {
@@ -628,6 +630,8 @@ namespace MineZa
 
         public void Process_index5_html(ref string http_response)
         {
+            g_http_recv_url = "";                    // 前回のAPI要求のURL・パラメータを引き継がない
+            clear_NewSeting_p_name_and_p_value();
             if (g_LOG_INFO)
             {
                 Log_WriteLine("Process_index5_html()...");
