@@ -25,9 +25,13 @@ namespace Tests
             return dir.FullName;
         }
 
-        public ModuleLine(string name = "LINE", string tagFile = null)
+        readonly bool ownDir;
+
+        // dir: the folder for the pty (a program's working folder); default a fresh temp folder, removed on Dispose
+        public ModuleLine(string name = "LINE", string tagFile = null, string dir = null)
         {
-            Dir = Path.Combine(Path.GetTempPath(), "moduleline-" + Guid.NewGuid().ToString("N").Substring(0, 12));
+            ownDir = dir == null;
+            Dir = dir ?? Path.Combine(Path.GetTempPath(), "moduleline-" + Guid.NewGuid().ToString("N").Substring(0, 12));
             Directory.CreateDirectory(Dir);
             string tags = Path.Combine(Dir, "tags.txt");
             File.Copy(tagFile ?? Path.Combine(RepoRoot, "stubs", "tags.txt"), tags);
@@ -65,7 +69,7 @@ namespace Tests
             }
             finally
             {
-                try { Directory.Delete(Dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+                if (ownDir) try { Directory.Delete(Dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
             }
         }
 

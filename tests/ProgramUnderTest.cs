@@ -13,7 +13,7 @@ namespace Tests
 {
     // The program HTTPClient_demo as a user runs it: a copy of its output folder as working folder, its shipped ini
     // with the given "key=value" changes, and Form1 shown on a UI thread of its own in an AppDomain of its own
-    // (so its static fields start fresh each time). Message boxes are closed at once and their texts kept.
+    // (so its static fields start fresh each time). Message boxes are answered Yes at once and their texts kept.
     public sealed class ProgramUnderTest : IDisposable
     {
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "prog_" + Guid.NewGuid().ToString("N"));
@@ -33,16 +33,19 @@ namespace Tests
                 ini = Regex.Replace(ini, "^" + change.Split('=')[0] + "=.*(\n|$)", change.Contains("=") ? change.Replace("$", "$$") + "\n" : "", RegexOptions.Multiline);
             File.WriteAllText(IniPath, ini);
 
+            Match com = Regex.Match(ini, "^ip_address=(COM[0-9]+)", RegexOptions.Multiline);
+            if (com.Success) Line = new ModuleLine(com.Groups[1].Value, null, Dir);     // the serial line in the working folder
             Environment.CurrentDirectory = Dir;
             domain = AppDomain.CreateDomain("HTTPClient_demo.exe", null, new AppDomainSetup { ApplicationBase = Dir + "/" });
             host = (FormHost)domain.CreateInstanceAndUnwrap("Tests", typeof(FormHost).FullName);
             host.Start();
         }
 
+        public readonly ModuleLine Line;      // serial mode (ip_address=COMn): the line to the module stand-in
         public string IniPath { get { return Path.Combine(Dir, "HTTPClient_demo.ini"); } }
         public string[] Messages { get { return host.Messages; } }
 
-        // "name" or "name.Member.Member": a field or property of Form1 (static or not), then members of that value
+        // "name" or "name.Member.0.Member": a field or property of Form1 (static or not), then members or array items of that value
         public object Get(string path) { return host.Get(path); }
         public void Set(string path, object value) { host.Set(path, value); }
         // a method of Form1, run on its UI thread (as its event handlers are)
@@ -73,6 +76,7 @@ namespace Tests
         {
             host.Close();
             AppDomain.Unload(domain);
+            if (Line != null) Line.Dispose();
             Environment.CurrentDirectory = Path.GetTempPath();
             try { Directory.Delete(Dir, true); } catch (IOException) { }
         }
@@ -115,7 +119,7 @@ namespace Tests
                     if (open.Tag == null) messages.Add((string)text.GetValue(open));
                     open.Tag = "closed";
                 }
-                open.BeginInvoke(new MethodInvoker(open.Close));
+                open.BeginInvoke(new MethodInvoker(() => open.DialogResult = DialogResult.Yes));
             }
         }
 
@@ -133,6 +137,8 @@ namespace Tests
             object value = form;
             for (int i = 0; i < count; i++)
             {
+                int index;
+                if (value is Array && int.TryParse(names[i], out index)) { value = ((Array)value).GetValue(index); continue; }
                 Type type = value.GetType();
                 FieldInfo field = type.GetField(names[i], ALL);
                 value = field != null ? field.GetValue(value) : type.GetProperty(names[i], ALL).GetValue(value, null);
