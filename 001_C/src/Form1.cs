@@ -374,9 +374,9 @@ namespace Example
                 case 0x01:
                     return "ロック          ";
                 case 0x02:
-                    return "パーマロック    ";
-                case 0x03:
                     return "パーマアンロック";
+                case 0x03:
+                    return "パーマロック    ";
                 default:
                     return "ERROR";
             }
@@ -396,9 +396,9 @@ namespace Example
                 case 0x01:
                     return 0x00;
                 case 0x02:
-                    return 0x01;
-                case 0x03:
                     return 0x02;
+                case 0x03:
+                    return 0x01;
                 default:
                     return 0x03;
             }

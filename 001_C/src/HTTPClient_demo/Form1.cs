@@ -178,6 +178,7 @@ namespace Example
                 Log_WriteLine("「追加書込み」動作終了");
 
                 ReadPanel_label1.Text = "「追加書込み」動作終了";
+                EpcPanel.Enabled = true;
             }));
         }
         private void AccessExecThread_contextMenu4_write()
@@ -246,6 +247,7 @@ namespace Example
                 Log_WriteLine("「ユーザメモリ書込み」動作終了");
 
                 ReadPanel_label1.Text = "「ユーザメモリ書込み」動作終了";
+                UserPanel.Enabled = true;
             }));
         }
         private void AccessExecThread_contextMenu5_write()
@@ -307,6 +309,7 @@ namespace Example
                 Log_WriteLine("「タグ保護パスワード書込み」動作終了");
 
                 ReadPanel_label1.Text = "「タグ保護パスワード書込み」動作終了";
+                PassPanel.Enabled = true;
             }));
         }
         private void AccessExecThread_contextMenu6_write()
@@ -361,6 +364,7 @@ namespace Example
                 Log_WriteLine("「ロック」動作終了");
 
                 ReadPanel_label1.Text = "「ロック」動作終了";
+                LockPanel.Enabled = true;
             }));
         }
 
@@ -417,6 +421,7 @@ namespace Example
                 Log_WriteLine("「Killコマンド送信」動作終了");
 
                 ReadPanel_label1.Text = "「Killコマンド送信」動作終了";
+                KillPanel.Enabled = true;
             }));
         }
 
@@ -478,6 +483,21 @@ namespace Example
 
                 ReadPanel_label1.Text = "「追加部読出し」動作終了";
 
+                // 読出し終了でEPC書換パネルに戻る。読出したEPC(PCの次の6ワード)を入力欄に表示する
+                ReadPanel.Visible = false;
+                g_ReadPanel_Visible_flg = false;
+                if (read_success)
+                {
+                    EpcPanel_Box1.Text = text.Substring(4, 4);
+                    EpcPanel_Box2.Text = text.Substring(8, 4);
+                    EpcPanel_Box3.Text = text.Substring(12, 4);
+                    EpcPanel_Box4.Text = text.Substring(16, 4);
+                    EpcPanel_Box5.Text = text.Substring(20, 4);
+                    EpcPanel_Box6.Text = text.Substring(24, 4);
+                }
+                EpcPanel.Enabled = true;
+                EpcPanel.Visible = true;
+                EpcPanel.BringToFront();
             }));
 
         }
@@ -539,6 +559,18 @@ namespace Example
 
                 ReadPanel_label1.Text = "「ユーザメモリ読出し」動作終了";
 
+                // 読出し終了でユーザメモリ書換パネルに戻る。読出せたら表示し、OKボタンを書込にする (UserPanel_OkButton_Click 参照)
+                ReadPanel.Visible = false;
+                g_ReadPanel_Visible_flg = false;
+                if (read_success)
+                {
+                    UserPanel_BoxHex.Text = text;
+                    UserPanel_BoxStr.Text = convertHexString2String(text);
+                    UserPanel_OkButton.Text = "ﾕｰｻﾞﾒﾓﾘ書換";
+                }
+                UserPanel.Enabled = true;
+                UserPanel.Visible = true;
+                UserPanel.BringToFront();
             }));
 
         }
@@ -598,6 +630,19 @@ namespace Example
                 Log_WriteLine("「タグ保護パスワード読出し」動作終了");
 
                 ReadPanel_label1.Text = "「タグ保護パスワード読出し」動作終了";
+
+                // 読出し終了でパスワード書換パネルに戻る。読出せたら表示し、OKボタンを書込にする (PassPanel_OkButton_Click 参照)
+                ReadPanel.Visible = false;
+                g_ReadPanel_Visible_flg = false;
+                if (read_success)
+                {
+                    PassPanel_textKill.Text = text.Substring(0, 8);
+                    PassPanel_textAccess.Text = text.Substring(8, 8);
+                    PassPanel_OkButton.Text = "パスワード書換";
+                }
+                PassPanel.Enabled = true;
+                PassPanel.Visible = true;
+                PassPanel.BringToFront();
             }));
 
         }

@@ -551,6 +551,8 @@ namespace Example
             startButton.Enabled = true;
             stopButton.Enabled = true;
             SetPanel.Enabled = true;
+            cmb_GPIO.Enabled = true;
+            cmb_Trigger.Enabled = true;
         }
         private void UserPanel_BoxHex_Enter(object sender, EventArgs e)
         {

@@ -441,6 +441,8 @@ namespace Example {
       startButton.Enabled = true;
       stopButton.Enabled = true;
       SetPanel.Enabled = true;
+      cmb_GPIO.Enabled = true;
+      cmb_Trigger.Enabled = true;
     }
 
     private void OthersPanel_CloseButton_Click(object sender, EventArgs e){
