@@ -174,7 +174,11 @@ namespace LlrpReader
 
         static Message Handle(Message m)
         {
-            if (m is MSG_KEEPALIVE_ACK) return null;
+            if (m is MSG_KEEPALIVE_ACK)
+            {
+                Console.WriteLine("LlrpReader: keepalive acknowledged");
+                return null;
+            }
             if (m is MSG_CLOSE_CONNECTION) return Response<MSG_CLOSE_CONNECTION_RESPONSE>(Ok());
             if (m is MSG_GET_READER_CAPABILITIES)
             {
