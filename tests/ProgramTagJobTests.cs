@@ -104,6 +104,7 @@ namespace Tests
                 program.Call("contextMenu4_usermemory_change_Click", null, EventArgs.Empty);
                 WaitPanel(program, "UserPanel", "g_contextMenu4_read_flg");
                 Assert.Equal("01234567", program.Get("UserPanel_BoxHex.Text"));
+                Assert.Equal(8, program.Get("UserPanel_BoxHex.MaxLength"));              // the 4 bytes can be typed in hex
                 Assert.Equal("?#Eg", program.Get("UserPanel_BoxStr.Text"));
 
                 program.Set("UserPanel_BoxHex.Text", "CAFE0001");

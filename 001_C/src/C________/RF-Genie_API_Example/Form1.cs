@@ -375,6 +375,8 @@ namespace Example
 
             g_usr_bytes = (int)Math.Pow(2, (UserPanel_cmbBytes.SelectedIndex + 2));
             ini["OTHERS", "usr_bytes"] = g_usr_bytes.ToString();
+            UserPanel_BoxHex.MaxLength = g_usr_bytes * 2;     // 入力欄をバイト数に合わせる
+            UserPanel_BoxStr.MaxLength = g_usr_bytes;
             SetPanel_cmbUsr_SelectedIndex();
             UserPanel_OkButton.Text = "ﾕｰｻﾞﾒﾓﾘ読込";
 
