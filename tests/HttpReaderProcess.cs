@@ -8,11 +8,12 @@ namespace Tests
     // The network reader stand-in (stubs/HttpReader on 127.0.0.1:8888) on a line of its own to the module stand-in.
     public sealed class HttpReaderProcess : IDisposable
     {
-        public readonly ModuleLine Line = new ModuleLine("READER");
+        public readonly ModuleLine Line;
         readonly Process reader;
 
-        public HttpReaderProcess()
+        public HttpReaderProcess(string tagFile = null)
         {
+            Line = new ModuleLine("READER", tagFile);
             string exe = Path.Combine(ModuleLine.RepoRoot, "stubs", "HttpReader", "bin", "Debug", "net48", "HttpReader.exe");
             reader = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" \"" + Line.Port + "\"") { UseShellExecute = false });
             if (!ProgramUnderTest.WaitFor(Listening, 30000)) throw new TimeoutException("HttpReader does not listen on 8888");

@@ -1049,6 +1049,7 @@ namespace Example
 
                     try {
                         this.Invoke(new MethodInvoker(delegate () {
+                            lbl_GPIO2.Text = gpio_box;
                         }));
 
                     }

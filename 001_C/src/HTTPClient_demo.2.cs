@@ -732,7 +732,7 @@ namespace Example
 
 							Log_WriteLine("http_get() label_text="+label_text);
 
-							this.Invoke((MethodInvoker)delegate{
+							this.BeginInvoke((MethodInvoker)delegate{
 								this.label4.Text = label_text;
 							});
 						}
@@ -783,7 +783,7 @@ namespace Example
 
 							}
 
-							this.Invoke((MethodInvoker)delegate{
+							this.BeginInvoke((MethodInvoker)delegate{
 								this.label4.Text = label_text;
 								this.label8.Text = "" + sensor_taglist.Count + "枚計測済";
 							});

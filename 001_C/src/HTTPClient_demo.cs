@@ -127,6 +127,7 @@ namespace Example
 
 			g_stop_timer_restart = read_ini("OTHERS", "stop_timer_restart", 0, 1, 0);
 			g_sensor_tag_demo = read_ini("OTHERS", "sensor_tag_demo", 0, 2, 0);
+			SensorTag_panel.Visible = (g_sensor_tag_demo > 0);
 			g_listview_per_ant = read_ini("OTHERS", "listview_per_ant", 0, 1, 0);
 
 			String pass_str = read_ini("OTHERS", "access_password");

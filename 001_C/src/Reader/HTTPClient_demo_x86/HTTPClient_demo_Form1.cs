@@ -160,6 +160,7 @@ namespace Example
             {
                 SetPanel_cmbIp.Items.Add(ComPort[i]);
             }
+            SetPanel_cmbIp.BringToFront();
             SetPanel_cmbIp.Visible = true;
         }
         private void SetPanel_cmbIp_SelectedIndexChanged(object sender, EventArgs e)
