@@ -325,6 +325,7 @@ namespace MineZa
                 case "w_writelen_word":
                 case "get_rssi_flg":
                 case "get_antid_flg":
+                case "get_chanid_flg":
                 case "sleep_rate": return "1";
                 case "w_writedata": return "0000";
                 default: return "0";
