@@ -412,7 +412,7 @@ namespace MineZa
 
             // Query設定(フィルタ有無)に反映させる
             g_InvAccess_skip_set_flg = false;
-            if (g_NowSetting.session >= 0) SetSessionPopulation(g_NowSetting.session, g_NowSetting.population, g_InvAccess_reading_type);
+            SetSessionPopulation(g_NowSetting.session, g_NowSetting.population, g_InvAccess_reading_type);
 
             if (g_LOG_INFO) Log_WriteLine("SetCommonFilter() success. chan1to3=" + chan1to3 + " filterstatus=" + filterstatus + " f_memorybank=" + f_memorybank +
                                           " f_start_bit=" + f_start_bit + " f_mask=" + f_mask + " f_masklen_bit=" + f_masklen_bit);
