@@ -12,6 +12,7 @@ namespace Tests
 
         static void Start(ProgramUnderTest program) { program.Call("startButton_Click", null, EventArgs.Empty); }
         static bool Stopped(ProgramUnderTest program) { return (int)program.Get("g_readstatus") == 0; }
+        public static string[] CsvPanelLines(ProgramUnderTest program) { return ((string)program.Get("CsvPanel_TextCsv.Text")).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries); }
 
         [Fact]
         public void InventoryListsTheTagsWithCountsAndClosingResetsTheModule()
@@ -22,6 +23,7 @@ namespace Tests
                 Assert.Empty(program.Messages);
                 Assert.StartsWith("RWHL2006_r_v7", (string)program.Get("Text"));              // model name from 003status
                 Assert.Contains("RF温度：", program.ReadLog("HTTPClient_demo.log"));                    // the tooltip's text
+                program.Call("SetPanel_btnCsv_Click", null, EventArgs.Empty);                          // EPCﾛｸﾞ表示
                 Start(program);
                 Assert.True(ProgramUnderTest.WaitFor(() => program.Rows("listView1").Length == 3 && program.Rows("listView1").All(r => int.Parse(r[2]) >= 3)));
                 string[][] rows = program.Rows("listView1");
@@ -36,6 +38,9 @@ namespace Tests
                 string[] csv = File.ReadAllLines(Path.Combine(program.Dir, "HTTPClient_demo.csv"));
                 Assert.True(csv.Length >= 9);
                 Assert.All(Antenna1Epcs, epc => Assert.Contains(csv, line => line.Contains("," + epc + ",1")));
+                Assert.True(ProgramUnderTest.WaitFor(() => CsvPanelLines(program).SequenceEqual(csv)));     // the panel shows each CSV line
+                program.Call("SetPanel_btnCsv_Click", null, EventArgs.Empty);                          // opened again: empty
+                Assert.Empty(CsvPanelLines(program));
 
                 Start(program);
                 program.Close();

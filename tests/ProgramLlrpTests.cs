@@ -69,6 +69,7 @@ namespace Tests
             using (var reader = new LlrpReaderProcess())
             using (var program = new ProgramUnderTest(Llrp, "channel_index=3"))
             {
+                program.Call("SetPanel_btnCsv_Click", null, EventArgs.Empty);                          // EPCﾛｸﾞ表示
                 Start(program);
                 Assert.True(ProgramUnderTest.WaitFor(() => program.Rows("listView1").Length == 3 && program.Rows("listView1").All(r => int.Parse(r[2]) >= 3)));
                 string[][] rows = program.Rows("listView1").OrderBy(r => r[1]).ToArray();
@@ -81,6 +82,7 @@ namespace Tests
                 Assert.True(ProgramUnderTest.WaitFor(() => !Reading(program) && program.ReadLog("HTTPClient_demo.log").Contains("SUCCESS: deleteAccessSpec()")));
                 string[] csv = File.ReadAllLines(Path.Combine(program.Dir, "HTTPClient_demo.csv"));
                 Assert.All(new[] { Epc1, Epc2, Epc3 }, epc => Assert.True(csv.Count(line => line.EndsWith("," + epc + ",1")) >= 3));
+                Assert.True(ProgramUnderTest.WaitFor(() => ProgramHttpInventoryTests.CsvPanelLines(program).SequenceEqual(File.ReadAllLines(Path.Combine(program.Dir, "HTTPClient_demo.csv")))));
             }
         }
 

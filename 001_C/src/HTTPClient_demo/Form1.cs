@@ -841,6 +841,7 @@ namespace Example
 
                     CsvPanel.Left = this.Width - CsvPanel.Width - 5;
                     CsvPanel.Top = panel1.Top - CsvPanel.Height - 5;
+                    CsvPanel_TextCsv.AppendText(format + "\r\n");
                 }));
             }
         }
@@ -856,6 +857,13 @@ namespace Example
 
             g_stream_csv_sync.WriteLine(format);
             g_stream_csv_sync.Flush();
+
+            if(g_form1.CsvPanel.Visible){
+                g_form1.BeginInvoke(new MethodInvoker(delegate
+                {
+                    g_form1.CsvPanel_TextCsv.AppendText(format + "\r\n");
+                }));
+            }
         }
 
         ////////////////////////////////////////////////////////////////

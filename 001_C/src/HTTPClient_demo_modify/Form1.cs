@@ -20,6 +20,7 @@ namespace Example
         // バージョン
         private static string g_VERSION = Assembly.GetExecutingAssembly().GetName().Version.ToString();
         public static string G_TESTID = "";
+        private static Form1 g_form1;   // CSV記録(static)からEPCﾛｸﾞ表示へ
         // デバッグ用
         public static int g_debug = 0;
         public static int g_gpio_polling = 0;   			// GPIO変化時、GetGPIのポーリング制御用

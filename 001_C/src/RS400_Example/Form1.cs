@@ -14,6 +14,7 @@ namespace Example
         public Form1()
         {
             InitializeComponent();
+            g_form1 = this;
         }
 
         //***********************************************************

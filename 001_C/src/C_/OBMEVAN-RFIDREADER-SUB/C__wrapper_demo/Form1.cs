@@ -2478,6 +2478,7 @@ namespace Example
             // 
             // CsvPanel_CloseButton
             // 
+            this.CsvPanel_CloseButton.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             this.CsvPanel_CloseButton.Font = new Font("メイリオ", 11.07692F);
             this.CsvPanel_CloseButton.ImeMode = ImeMode.NoControl;
             this.CsvPanel_CloseButton.Location = new Point(545, 10);
