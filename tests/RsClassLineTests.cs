@@ -231,6 +231,28 @@ namespace Tests
         }
 
         [Fact]
+        public void GpiComesFromTheServerFileWhileItExists()     // a reader whose inputs the firmware writes to /tmp/server/gpi
+        {
+            bool ownDir = !Directory.Exists("/tmp/server");
+            Directory.CreateDirectory("/tmp/server");
+            try
+            {
+                foreach (string level in new[] { "1", "0" })
+                {
+                    File.WriteAllText("/tmp/server/gpi", level.PadRight(13, '0'));   // GPI1-6 first, 13 characters
+                    Assert.True(ProgramUnderTest.WaitFor(() => r.Ok("/reader/module/061getgpi")["gpi1"] == level), "gpi1 never became " + level);
+                }
+            }
+            finally
+            {
+                File.Delete("/tmp/server/gpi");
+                if (ownDir) Directory.Delete("/tmp/server", true);
+            }
+            File.WriteAllText(Path.Combine(r.Line.Dir, "gpi.txt"), "1 0\n");   // the module's inputs again
+            Assert.True(ProgramUnderTest.WaitFor(() => r.Ok("/reader/module/061getgpi")["gpi1"] == "1"));
+        }
+
+        [Fact]
         public void RawCommandsAndOemDataReachTheModuleRegisters()
         {
             r.Ok("/reader/module/066setanycommand?command=01-00-01-0F-78-56-34-12");   // register 0x0F01, unused by the library

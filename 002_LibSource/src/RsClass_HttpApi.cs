@@ -62,6 +62,12 @@ namespace MineZa
                     g_exec_inventory_thread.IsBackground = true;
                     g_exec_inventory_thread.Start();
                 }
+                if (!g_Windows_flg && (g_get_gpi_pi_thread == null || !g_get_gpi_pi_thread.IsAlive))
+                {
+                    g_get_gpi_pi_thread = new Thread(GetGpiPeriodicallyPiThread);     // /tmp/server/gpiがあればGPIはそこから読む
+                    g_get_gpi_pi_thread.IsBackground = true;
+                    g_get_gpi_pi_thread.Start();
+                }
                 g_serial_device_connected = serial_device;
                 g_InitHttpApi_success_flg = true;
                 if (g_LOG_INFO) Log_WriteLine("InitHttpApi() success. serial_device=" + serial_device);

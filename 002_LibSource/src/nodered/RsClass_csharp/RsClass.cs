@@ -167,6 +167,7 @@ namespace MineZa
         int g_BytesSend_num = 0;
 
         System.Threading.Thread g_exec_inventory_thread = null;
+        System.Threading.Thread g_get_gpi_pi_thread = null;
         int g_SETW_GPIO_IN_EXEC_result = 0;
         int g_SETW_OEM_READ_result = -1;
 
