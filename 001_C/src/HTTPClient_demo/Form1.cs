@@ -826,12 +826,7 @@ namespace Example
             int ant
         )
         {
-            string format = "";
-
-            format = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss.fff") + "," + msg + "," + ant;
-
-            g_stream_csv_sync.WriteLine(format);
-            g_stream_csv_sync.Flush();
+            Csv_WriteLine_static(msg, ant);     // CSVとEPCﾛｸﾞ表示への記録
 
             if(CsvPanel.Visible){
                 this.BeginInvoke(new MethodInvoker(delegate
@@ -841,7 +836,6 @@ namespace Example
 
                     CsvPanel.Left = this.Width - CsvPanel.Width - 5;
                     CsvPanel.Top = panel1.Top - CsvPanel.Height - 5;
-                    CsvPanel_TextCsv.AppendText(format + "\r\n");
                 }));
             }
         }
