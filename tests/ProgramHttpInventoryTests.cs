@@ -75,6 +75,9 @@ namespace Tests
                 Start(program);
                 Assert.True(ProgramUnderTest.WaitFor(() => program.Rows("listView1").Any(r => r[1] == Antenna1Epcs[0] && r[9].Contains("E280-1160-2000-60A1-B2C3-0001"))));
                 Assert.Contains("(0123-4567)", program.Rows("listView1").First(r => r[1] == Antenna1Epcs[0])[8]);
+
+                foreach (string bank in new[] { "Usr", "Tid", "Rsv", "Epc" }) program.Set("SetPanel_cmb" + bank + ".SelectedIndex", 0);   // no bank left to read
+                Assert.True(ProgramUnderTest.WaitFor(() => (int)program.Get("g_Access_0r1e2t3u4i") == 4));                              // plain inventory
             }
         }
 

@@ -121,6 +121,10 @@ namespace Tests
                 }
                 Assert.Equal("0", Ini(program, "epc_filter_flg"));
                 Assert.Equal("(現在無効)", program.Get("SetPanel_lblFilter_sub.Text"));
+
+                program.Set("cmb_Trigger.SelectedIndex", 1);                                          // no reader answers: back to manual
+                Assert.Contains("トリガ設定に失敗しました。接続を確認して再度設定をしてください。", program.Messages);
+                Assert.Equal(new object[] { 0, "0", true }, new[] { program.Get("cmb_Trigger.SelectedIndex"), Ini(program, "trigger"), program.Get("contextMenu.Enabled") });
             }
         }
 

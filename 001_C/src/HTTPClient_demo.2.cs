@@ -346,7 +346,7 @@ namespace Example
 		bool ping(string ip)
 		{
 			try{
-				Ping pingSender = new Ping ();
+				using Ping pingSender = new Ping ();
 				PingReply reply = pingSender.Send(ip, 1250);		// pingの最大待ち時間は1250msecなので。1秒ではダメ。
 				return (reply.Status == IPStatus.Success);
 			}catch{
@@ -445,7 +445,7 @@ namespace Example
 			try
 			{
 				// タイムアウト付きでインスタンスを作成する
-				WebClientWithTimeout wct = new WebClientWithTimeout();
+				using WebClientWithTimeout wct = new WebClientWithTimeout();
 				
 				// タイムアウトのミリ秒を設定する
 				wct.Timeout = time_out;
@@ -457,10 +457,10 @@ namespace Example
 				if( user != "" ) wct.Credentials = new NetworkCredential(user, pass);
 
 				// ダウンロードの例外はtry-catch文で取る
-				Stream  st = wct.OpenRead("http://"+ip+":"+port+url);
+				using Stream  st = wct.OpenRead("http://"+ip+":"+port+url);
 				
 				// バイナリコンテンツをテキストで読み取る
-				StreamReader sr = new StreamReader(st, Encoding.GetEncoding("us-ascii"));
+				using StreamReader sr = new StreamReader(st, Encoding.GetEncoding("us-ascii"));
 
 				// 読み取った内容を取得する
 				http_result = sr.ReadToEnd().ToString();
@@ -495,7 +495,7 @@ namespace Example
 			try
 			{
 				// Initialize the TCP client
-				TcpClient tcpClient = new TcpClient();
+				using TcpClient tcpClient = new TcpClient();
 				tcpClient.SendTimeout = time_out;
 				tcpClient.ReceiveTimeout = time_out;
 				byte[] data = new byte[30000];

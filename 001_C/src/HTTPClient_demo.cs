@@ -178,7 +178,7 @@ namespace Example
 			if (pass_str == "")
 				pass_str = "0";
 
-			g_access_password = uint.Parse(pass_str, System.Globalization.NumberStyles.AllowHexSpecifier);
+			uint.TryParse(pass_str, System.Globalization.NumberStyles.AllowHexSpecifier, null, out g_access_password);	// 16進8桁でなければ 0
 
 			g_kill_password = KillPanel_TextKill.Text;
 

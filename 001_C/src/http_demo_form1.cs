@@ -290,8 +290,10 @@ namespace Example	//HTTP API サンプルプログラム
             }
             if (g_UseLlrp_flg)
             {
-                LlrpClient.deleteRoSpec();
-                LlrpClient.addRoSpec();
+                if (!LlrpClient.deleteRoSpec())
+                    goto ERROR_END;
+                if (!LlrpClient.addRoSpec())
+                    goto ERROR_END;
             }
             Log_WriteLine("SUCCESS: setAntennaIndividualAll()");
             return true;
@@ -349,17 +351,17 @@ namespace Example	//HTTP API サンプルプログラム
                     else
                     {
                         if (i == 1)
-                            http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime1 + "&sensibility=" + g_filter_rssi);
+                            if (http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime1 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
                         if (i == 2)
-                            http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime2 + "&sensibility=" + g_filter_rssi);
+                            if (http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime2 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
                         if (i == 3)
-                            http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime3 + "&sensibility=" + g_filter_rssi);
+                            if (http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime3 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
                         if (i == 4)
-                            http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime4 + "&sensibility=" + g_filter_rssi);
+                            if (http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime4 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
                         if (i == 5)
-                            http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime5 + "&sensibility=" + g_filter_rssi);
+                            if (http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime5 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
                         if (i == 6)
-                            http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime6 + "&sensibility=" + g_filter_rssi);
+                            if (http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime6 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
                     }
                 }
                 else
@@ -725,6 +727,7 @@ namespace Example	//HTTP API サンプルプログラム
                             {
                                 LlrpClient.deleteAccessSpec();
                             }
+                            g_Access_0r1e2t3u4i = new_g_Access_0r1e2t3u4i;
                             goto SUCCESS;
                         }
                 }

@@ -286,7 +286,7 @@ namespace Example
                 {
                     this.Invoke(new MethodInvoker(delegate
                     {
-                        ReadPanel_label1.Text = "タグ保護パスワード書込み： " + g_contextMenu5_write_DATA + g_contextMenu5_write_DATA;
+                        ReadPanel_label1.Text = "タグ保護パスワード書込み： " + g_contextMenu5_write_DATA;
 
                         ReadPanel_label3.Text = "タグ保護パスワード書込み回数：" + cnt + "";
 

@@ -400,7 +400,7 @@ namespace Example
                     if (taglist[i].Comment.Length >= 4)
                         buf.Comment = addHaifun2HexString(taglist[i].Comment);
                     if (g_read_mode_0inv_1mem == 0 || g_read_mode_0inv_1mem == 2 || g_read_mode_0inv_1mem == 3) {
-                        buf.UserMemory = taglist[i].UserMemory;
+                        buf.UserMemory = taglist[i].ArrayText;
                     }
                     else {
                         if (taglist[i].UserMemory.Length >= 4)

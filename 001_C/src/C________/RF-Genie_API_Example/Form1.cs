@@ -215,6 +215,7 @@ namespace Example
                     stopTriggerButton.Visible = true;
                     SetPanel_RadioInv.Checked = true;
                     cmb_Trigger.Enabled = false;
+                    contextMenu.Enabled = false;
                 }
                 else
                 {
@@ -225,7 +226,6 @@ namespace Example
                     stopTriggerButton.Visible = false;
                     cmb_Trigger.Enabled = true;
                 }
-                contextMenu.Enabled = false;
                 g_readstatus = 0;
             }
             else

@@ -123,6 +123,10 @@ namespace Example
             }
             else if (SetPanel_RadioDirection.Checked)
             {
+                if (g_readstatus == 1)
+                {
+                    SetPanel_RadioDirection_enable();
+                }
                 g_read_mode_0inv_1mem = 3;
             }
             ini["OTHERS", "read_mode_0inv_1mem"] = "" + g_read_mode_0inv_1mem;

@@ -17,10 +17,10 @@ namespace Example {
       if (g_taglist_Count >= 300) {
         if ((g_update_listview1_BackColor_cnt % 4) != 0) LatestUpdate = false;
       }
-      if (g_taglist_Count >= 150) {
+      else if (g_taglist_Count >= 150) {
         if ((g_update_listview1_BackColor_cnt % 3) != 0) LatestUpdate = false;
       }
-      if (g_taglist_Count >= 75) {
+      else if (g_taglist_Count >= 75) {
         if ((g_update_listview1_BackColor_cnt % 2) != 0) LatestUpdate = false;
       }
 
