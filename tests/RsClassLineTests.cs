@@ -267,7 +267,7 @@ namespace Tests
             r.Ok("/reader/module/085setoemdata?address=164&data=0&secret=WARNING");
 
             string[] info = r.Raw("/reader/module/087getmoduleinfo").Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-            Assert.StartsWith("chan_selector:", info[0]);
+            Assert.Matches("^chan_selector:\\d+ ant_selector:\\d+ filter_selector:2$", info[0]);   // 004reset sets filters 1..3 last
             Assert.Equal(info[0], info.Last());   // it puts back the selectors it moved
         }
 
@@ -390,7 +390,10 @@ namespace Tests
             Assert.True(r.Opened, "InitHttpApi failed on " + r.Line.Port);
             Assert.Equal("serial_close_success", r.Ok("/reader/module/099serial_close")["message"]);
             Assert.Equal("9992", r.Api("/reader/module/003status")["response"]);
+            File.WriteAllText(Path.Combine(r.Line.Dir, "RsClass.ini"), "model_name=RWLL2006_r_v7\r\nbps=115200\r\n");   // saved on Windows
+            r.Rs.g_BaseDir = r.Line.Dir + "/";
             Assert.True(r.Rs.InitHttpApi(r.Line.Port));
+            Assert.Equal("RWLL2006_r_v7", r.Ok("/reader/module/003status")["model_name"]);
             Assert.Equal(r.Antenna1Epcs, r.List("/reader/inventory/017start_1time").Select(e => e["Epc"]));   // port and inventory thread work again
         }
     }

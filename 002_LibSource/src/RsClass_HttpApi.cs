@@ -377,7 +377,7 @@ namespace MineZa
                 g_invalid_p_name = "f_mask";
                 return 1;
             }
-            if (convert_para_value_str2int("f_masklen_bit", 0, f_mask.Length * 4, ref f_masklen_bit, g_NowSetting.f_masklen_bit[chan1to3 - 1]) == false) return 1;
+            if (convert_para_value_str2int("f_masklen_bit", 0, Math.Min(f_mask.Length * 4, 255), ref f_masklen_bit, g_NowSetting.f_masklen_bit[chan1to3 - 1]) == false) return 1;   // マスク長レジスタは1バイト
 
             if (filterstatus != g_NowSetting.filterstatus[chan1to3 - 1]) set_counter_plus(1);
             g_NowSetting.filterstatus[chan1to3 - 1] = filterstatus;

@@ -210,7 +210,7 @@ namespace RfidModule
             return en[chanTurn++ % en.Count];
         }
 
-        // Inventory packet, type 0x0005: [16..17] RSSI (v - 65535 = 0.1 dBm), [18] phase,
+        // Inventory packet, type 0x0005: [16..17] RSSI (signed 16-bit, 0.1 dBm), [18] phase,
         // [19] port<<6 | channel, [20..] PC, EPC, CRC-16 (high byte first), pad; flags bits 7..6 = pad.
         byte[] InventoryPacket(Tag t, int phys, int chan)
         {
@@ -224,7 +224,7 @@ namespace RfidModule
             Array.Copy(Le(Ms), 0, p, 8, 4);
             int rssi = (int)Math.Round(t.RssiDbm * 10);
             rssi = Math.Max(-999, Math.Min(-1, rssi));
-            ushort rv = (ushort)(65535 + rssi);
+            ushort rv = (ushort)(65536 + rssi);
             p[16] = (byte)rv; p[17] = (byte)(rv >> 8);
             p[18] = (byte)((t.Index * 37 + phys * 11 + roundNo * 3) & 0x7F);
             p[19] = (byte)((phys << 6) | (chan & 0x3F));

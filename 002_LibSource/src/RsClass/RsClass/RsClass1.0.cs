@@ -54,9 +54,9 @@ namespace MineZa
             if (!System.IO.File.Exists("/sys/class/thermal/thermal_zone0/temp")) return temp_C;
 
             string temp_str = System.IO.File.ReadAllText("/sys/class/thermal/thermal_zone0/temp");
-            if (Int32.TryParse(temp_str, out temp_C))
+            if (Int32.TryParse(temp_str, out int temp_mC))
             {
-                temp_C = temp_C / 1000;
+                temp_C = temp_mC / 1000;
             }
             return temp_C;
         }
@@ -469,7 +469,7 @@ namespace MineZa
                 {
                     Log_WriteLine("★★★ ERROR: BytesRecv_Th_Read() Exception Timeouted or Errored.");
                     g_AddTagList_cancel_flg = true;
-                    return rd_now;
+                    return rd_len;
                 }
                 rd_len += rd_now;
                 g_buf_end += rd_now;
@@ -601,8 +601,8 @@ namespace MineZa
         }
         int CalcRssi(byte b1, byte b2)
         {
-            int rssi = (b2 * 256) + b1 - 65535;
-            if (rssi == -65535) rssi = 0;
+            int rssi = (b2 * 256) + b1 - 65536;
+            if (rssi == -65536) rssi = 0;
             return rssi;
         }
         //callback
@@ -726,7 +726,7 @@ namespace MineZa
                 {
                     if (lines[i].StartsWith(p_key + "="))
                     {
-                        value = lines[i].Substring((p_key + "=").Length);
+                        value = lines[i].Substring((p_key + "=").Length).TrimEnd('\r');
                         break;
                     }
                 }
@@ -766,8 +766,8 @@ namespace MineZa
                 }
                 if (value != "")
                 {
-                    uint ret = uint.Parse((string)value);
-                    if (ret < p_min || ret > p_max)
+                    uint ret;
+                    if (!uint.TryParse((string)value, out ret) || ret < p_min || ret > p_max)
                     {
                         Log_WriteLine("★★★ ERROR: read_ini_uint() " + p_key + "'s value is out of range: " + value);
                         return p_default;
@@ -807,8 +807,8 @@ namespace MineZa
                 if (value != "")
                 {
 
-                    int ret = int.Parse((string)value);
-                    if (ret < p_min || ret > p_max)
+                    int ret;
+                    if (!int.TryParse((string)value, out ret) || ret < p_min || ret > p_max)
                     {
                         Log_WriteLine("★★★ ERROR: read_ini_int() " + p_key + "'s value is out of range: " + value);
                         return p_default;

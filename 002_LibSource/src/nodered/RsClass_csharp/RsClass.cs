@@ -782,7 +782,11 @@ namespace MineZa
                 Log_WriteLine("----------------------------------------------- SET_OEM_ADDRESS address = " + address, SER_REQ);
             }
 
-            BytesSendRecv(enm.SET_OEM_ADDRESS);
+            if (!BytesSendRecv(enm.SET_OEM_ADDRESS))
+            {
+                Log_WriteLine("★★★ ERROR: GetOEMData() SET_OEM_ADDRESS address=" + address);
+                return g_SETW_OEM_READ_result;
+            }
 
             if (g_LOG_DEBUG)
             {
@@ -826,7 +830,11 @@ namespace MineZa
                 Log_WriteLine("----------------------------------------------- SET_OEM_ADDRESS address = " + address, SER_REQ);
             }
 
-            BytesSendRecv(enm.SET_OEM_ADDRESS);
+            if (!BytesSendRecv(enm.SET_OEM_ADDRESS))
+            {
+                Log_WriteLine("★★★ ERROR: SetOEMData() SET_OEM_ADDRESS address=" + address);
+                return;
+            }
 
             string datastr;
             datastr = string.Format("{0:X6}", data);

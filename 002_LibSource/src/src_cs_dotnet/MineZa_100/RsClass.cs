@@ -200,7 +200,9 @@ namespace MineZa
                 String dump = String.Format("{0,-30}", BS_num.ToString()) +
                     String.Format(":{0:x2}-{1:x2}-{2:x2}-{3:x2}", BytesRecv[0], BytesRecv[1], BytesRecv[2], BytesRecv[3]) + "  ";
                 response = dump;
-            };
+            }
+            else
+                return response;    // 応答が無ければ説明も付けない（呼び出し元は空で失敗を知る）
             switch (BS_num)
             {
                 //5バイト目がs0=0x03 s1,2,3=0x00の場合のみ
@@ -307,7 +309,7 @@ namespace MineZa
                 int ant_selector = -1;
                 GetDumpSpecial(enm.GET_ANTENNAPORT_SELECTOR, ref response_sub, -1, ref ant_selector, 1);
                 int filter_selector = -1;
-                GetDumpSpecial(enm.SET_TAGSELECT_SELECTOR, ref response_sub, -1, ref filter_selector, 1);
+                GetDumpSpecial(enm.GET_TAGSELECT_SELECTOR, ref response_sub, -1, ref filter_selector, 1);
                 response += "chan_selector:" + chan_selector +
                             " ant_selector:" + ant_selector +
                             " filter_selector:" + filter_selector + "\r\n";
@@ -531,7 +533,7 @@ namespace MineZa
                 BytesSendRecv2(enm.SET_TAGSELECT_SELECTOR);
                 GetDumpSpecial(enm.GET_WRITEREGISTER_CH_SELECTOR, ref response_sub, -1, ref chan_selector, 1);
                 GetDumpSpecial(enm.GET_ANTENNAPORT_SELECTOR, ref response_sub, -1, ref ant_selector, 1);
-                GetDumpSpecial(enm.SET_TAGSELECT_SELECTOR, ref response_sub, -1, ref filter_selector, 1);
+                GetDumpSpecial(enm.GET_TAGSELECT_SELECTOR, ref response_sub, -1, ref filter_selector, 1);
                 response += "chan_selector:" + chan_selector +
                             " ant_selector:" + ant_selector +
                             " filter_selector:" + filter_selector + "\r\n";
