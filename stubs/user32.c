@@ -1,4 +1,4 @@
-/* Stand-in for the three user32.dll calls of the program (001_C/src/RS400_Example/Form1.cs): SetCapture,
+/* Stand-in for the three user32.dll calls of the program (001_C/src/Form1.cs): SetCapture,
  * ReleaseCapture and SendMessage, which its panels' MouseDown handlers use to let Windows drag a panel.
  * Own code. Under Mono on X11 there is no user32; these do nothing, so a panel stays where it is instead of
  * the program dying on a click. Built by 001_C/HTTPClient_demo.csproj into the output folder as User32.dll

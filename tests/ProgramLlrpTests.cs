@@ -37,7 +37,7 @@ namespace Tests
         }
     }
 
-    // LLRP mode (ip_address=IP:5084): the program through llrp_8100/LlrpClient.cs and stubs/LLRP against LlrpReader.
+    // LLRP mode (ip_address=IP:5084): the program through LlrpClient.cs and stubs/LLRP against LlrpReader.
     public class ProgramLlrpTests
     {
         const string Llrp = "ip_address=127.0.0.1:5084";
