@@ -774,8 +774,8 @@ namespace MineZa
         public int GetOEMData(int address)
         {
             g_SETW_OEM_READ_result = -1;
-            BytesSend[62][4] = (Byte)(address % 256);
-            BytesSend[62][5] = (Byte)(address / 256);
+            BytesSend[(int)enm.SET_OEM_ADDRESS][4] = (Byte)(address % 256);
+            BytesSend[(int)enm.SET_OEM_ADDRESS][5] = (Byte)(address / 256);
 
             if (g_LOG_DEBUG)
             {
@@ -804,8 +804,8 @@ namespace MineZa
         {
             g_dummy_address = (int)(GetTickCount() % 65535);
 
-            BytesSend[62][4] = (Byte)(g_dummy_address % 256);
-            BytesSend[62][5] = (Byte)(g_dummy_address / 256);
+            BytesSend[(int)enm.SET_OEM_ADDRESS][4] = (Byte)(g_dummy_address % 256);
+            BytesSend[(int)enm.SET_OEM_ADDRESS][5] = (Byte)(g_dummy_address / 256);
 
             if (g_LOG_DEBUG)
             {
@@ -822,8 +822,8 @@ namespace MineZa
 
         public void SetOEMData(int address, int data)
         {
-            BytesSend[62][4] = (Byte)(address % 256);
-            BytesSend[62][5] = (Byte)(address / 256);
+            BytesSend[(int)enm.SET_OEM_ADDRESS][4] = (Byte)(address % 256);
+            BytesSend[(int)enm.SET_OEM_ADDRESS][5] = (Byte)(address / 256);
 
             if (g_LOG_DEBUG)
             {
@@ -839,9 +839,9 @@ namespace MineZa
             string datastr;
             datastr = string.Format("{0:X6}", data);
 
-            BytesSend[63][4] = Convert.ToByte(datastr.Substring(4, 2), 16);
-            BytesSend[63][5] = Convert.ToByte(datastr.Substring(2, 2), 16);
-            BytesSend[63][6] = Convert.ToByte(datastr.Substring(0, 2), 16);
+            BytesSend[(int)enm.SET_OEM_DATA][4] = Convert.ToByte(datastr.Substring(4, 2), 16);
+            BytesSend[(int)enm.SET_OEM_DATA][5] = Convert.ToByte(datastr.Substring(2, 2), 16);
+            BytesSend[(int)enm.SET_OEM_DATA][6] = Convert.ToByte(datastr.Substring(0, 2), 16);
 
             if (g_LOG_DEBUG)
             {
