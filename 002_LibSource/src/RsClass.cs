@@ -114,7 +114,7 @@ namespace MineZa
         long g_InvAccess_reading_starttime = 0;
         long g_InvAccess_reading_endtime = 0;
         long g_InvAccess_reading_trigger_stoptime = 0;
-        int g_InvAccess_reading_type = 13;
+        int g_InvAccess_reading_type = READING_TYPE_INV;
         uint g_InvAccess_readcycle_cnt = 0;
         int g_InvAccess_stop_ack_flg = 0;
         bool g_InvAccess_start1time_flg = false;
