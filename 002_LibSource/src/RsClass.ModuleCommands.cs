@@ -197,9 +197,8 @@ namespace MineZa
             if (BytesSendRecv2(BS_num))
             {
 
-                String dump = String.Format("{0,-30}", BS_num.ToString()) +
+                response = String.Format("{0,-30}", BS_num.ToString()) +
                     String.Format(":{0:x2}-{1:x2}-{2:x2}-{3:x2}", BytesRecv[0], BytesRecv[1], BytesRecv[2], BytesRecv[3]) + "  ";
-                response = dump;
             }
             else
                 return response;    // 応答が無ければ説明も付けない（呼び出し元は空で失敗を知る）

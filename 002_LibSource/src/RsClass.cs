@@ -732,8 +732,7 @@ namespace MineZa
                 }
                 else
                 {
-                    string strResult = strJson.Substring(0, str_end - 1).Substring(search.Length + 3).Replace("\"", "");
-                    return strResult;
+                    return strJson.Substring(0, str_end - 1).Substring(search.Length + 3).Replace("\"", "");
                 }
             }
         }
