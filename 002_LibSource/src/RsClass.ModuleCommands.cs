@@ -505,7 +505,7 @@ namespace MineZa
                         for (int j = 0; j < blocks; j++)
                         {
                             uint val32_dir4a = 0;
-                            int block = j == blocks - 1 ? (int)(bytes % 4) : 4; // 32bit = 4bytes
+                            int block = j == blocks - 1 ? bytes % 4 : 4; // 32bit = 4bytes
                             if (block > 0)
                             {
                                 cur_bytes += block;
