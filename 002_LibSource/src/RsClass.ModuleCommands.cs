@@ -326,25 +326,25 @@ namespace MineZa
                 else
                     add_OKorNG(ref response, response_sub, false);
 
-                int toggle_dir2 = -1;
-                GetDumpSpecial(enm.GET_QUERYTAGGROUP, ref response_sub, -1, ref toggle_dir2, 1);
-                if (toggle_dir2 == 0xa0) est_session = 1;
-                if (toggle_dir2 == 0xc0) est_session = 2;
+                int query_tag_group = -1;
+                GetDumpSpecial(enm.GET_QUERYTAGGROUP, ref response_sub, -1, ref query_tag_group, 1);
+                if (query_tag_group == 0xa0) est_session = 1;
+                if (query_tag_group == 0xc0) est_session = 2;
                 // setting_val;session == declared_val
-                if (g_NowSetting.session == 0 && toggle_dir2 == 0x80 ||
-                    g_NowSetting.session == 1 && toggle_dir2 == 0xa0 ||
-                    g_NowSetting.session == 2 && toggle_dir2 == 0xc0 ||
-                    g_NowSetting.session == 3 && toggle_dir2 == 0xa0)
+                if (g_NowSetting.session == 0 && query_tag_group == 0x80 ||
+                    g_NowSetting.session == 1 && query_tag_group == 0xa0 ||
+                    g_NowSetting.session == 2 && query_tag_group == 0xc0 ||
+                    g_NowSetting.session == 3 && query_tag_group == 0xa0)
                     add_OKorNG(ref response, response_sub, true);
                 else
                     add_OKorNG(ref response, response_sub, false);
 
-                int toggle_dir3 = -1;
-                GetDumpSpecial(enm.GET_IMPINJEXTENSIONS, ref response_sub, -1, ref toggle_dir3, 1);
-                if (0x10 == toggle_dir3) est_session = 3;
+                int impinj_extensions = -1;
+                GetDumpSpecial(enm.GET_IMPINJEXTENSIONS, ref response_sub, -1, ref impinj_extensions, 1);
+                if (0x10 == impinj_extensions) est_session = 3;
                 // setting_val;session == declared_val
-                if (g_NowSetting.session < 3 && toggle_dir3 == 0x00 ||
-                    g_NowSetting.session == 3 && toggle_dir3 == 0x10)
+                if (g_NowSetting.session < 3 && impinj_extensions == 0x00 ||
+                    g_NowSetting.session == 3 && impinj_extensions == 0x10)
                     add_OKorNG(ref response, response_sub, true);
                 else
                     add_OKorNG(ref response, response_sub, false);
@@ -358,9 +358,9 @@ namespace MineZa
 
                 int est_min = -1;
                 int est_max = -1;
-                int toggle_dir4q = -1;
-                GetDumpSpecial(enm.GET_CURRENTSINGULATION_3QVALUE, ref response_sub, -1, ref toggle_dir4q, 1);
-                decide_population_from_qvalue(toggle_dir4q, ref est_min, ref est_max);
+                int qvalue = -1;
+                GetDumpSpecial(enm.GET_CURRENTSINGULATION_3QVALUE, ref response_sub, -1, ref qvalue, 1);
+                decide_population_from_qvalue(qvalue, ref est_min, ref est_max);
                 response_sub = "api_pop:" + g_NowSetting.population +
                             " est_min_pop:" + est_min +
                             " est_max_pop:" + est_max;
@@ -378,17 +378,17 @@ namespace MineZa
 
                 for (int i = 0; i < e_chan_max; i++)
                 {
-                    int toggle_dir4a = -1;
+                    int chan_enable = -1;
                     BytesSend[(int)enm.SET_WRITEREGISTER_CH_SELECTOR][4] = (byte)i;
                     BytesSendRecv2(enm.SET_WRITEREGISTER_CH_SELECTOR);
-                    GetDumpSpecial(enm.GET_READREGISTER_CH_ENABLE, ref response_sub, i, ref toggle_dir4a, 1);
-                    if (g_NowSetting.channelindex == 0 && toggle_dir4a == 0x1 ||
-                        g_NowSetting.channelindex > 0 && i == g_NowSetting.channelindex - 1 && toggle_dir4a == 0x1 ||
-                        g_NowSetting.channelindex > 0 && i != g_NowSetting.channelindex - 1 && toggle_dir4a == 0x0)
+                    GetDumpSpecial(enm.GET_READREGISTER_CH_ENABLE, ref response_sub, i, ref chan_enable, 1);
+                    if (g_NowSetting.channelindex == 0 && chan_enable == 0x1 ||
+                        g_NowSetting.channelindex > 0 && i == g_NowSetting.channelindex - 1 && chan_enable == 0x1 ||
+                        g_NowSetting.channelindex > 0 && i != g_NowSetting.channelindex - 1 && chan_enable == 0x0)
                         add_OKorNG(ref response, response_sub, true);
                     else
                         add_OKorNG(ref response, response_sub, false);
-                    e_chan[i] = toggle_dir4a;
+                    e_chan[i] = chan_enable;
                 }
                 int e_chan_c = 0;
                 int e_chan_i = -1;
@@ -420,66 +420,66 @@ namespace MineZa
 
                 for (int i = 0; i < g_max_port_num; i++)
                 {
-                    int out_dir4 = -1;
-                    int toggle_dir4 = -1;
-                    int val_dir4 = -1;
+                    int est_status = -1;
+                    int est_power = -1;
+                    int est_dwell = -1;
                     BytesSend[(int)enm.SET_ANTENNAPORT_SELECTOR][4] = (byte)i;
                     BytesSendRecv2(enm.SET_ANTENNAPORT_SELECTOR);
 
-                    GetDumpSpecial(enm.GET_ANTENNAPORT_STATUS, ref response_sub, i, ref out_dir4, 1);
-                    add_OKorNG(ref response, response_sub, (g_NowSetting.antstat[i] == out_dir4) ? true : false);
+                    GetDumpSpecial(enm.GET_ANTENNAPORT_STATUS, ref response_sub, i, ref est_status, 1);
+                    add_OKorNG(ref response, response_sub, (g_NowSetting.antstat[i] == est_status) ? true : false);
 
-                    GetDumpSpecial(enm.GET_ANTENNAPORT_POWER, ref response_sub, i, ref toggle_dir4, 2);
-                    add_OKorNG(ref response, response_sub, (g_NowSetting.powerlevel[i] == toggle_dir4) ? true : false);
+                    GetDumpSpecial(enm.GET_ANTENNAPORT_POWER, ref response_sub, i, ref est_power, 2);
+                    add_OKorNG(ref response, response_sub, (g_NowSetting.powerlevel[i] == est_power) ? true : false);
 
-                    GetDumpSpecial(enm.GET_ANTENNAPORT_DWELLTIME, ref response_sub, i, ref val_dir4, 2);
-                    add_OKorNG(ref response, response_sub, (g_NowSetting.dwelltime[i] == val_dir4) ? true : false);
+                    GetDumpSpecial(enm.GET_ANTENNAPORT_DWELLTIME, ref response_sub, i, ref est_dwell, 2);
+                    add_OKorNG(ref response, response_sub, (g_NowSetting.dwelltime[i] == est_dwell) ? true : false);
 
                     response += "     ant" + (i + 1) +
                                 ":api_status:" + g_NowSetting.antstat[i] +
                                 ",api_power:" + g_NowSetting.powerlevel[i] +
                                 ",api_dwell:" + g_NowSetting.dwelltime[i] + "\r\n";
                     response += "     ant" + (i + 1) +
-                                ":est_status:" + out_dir4 +
-                                ",est_power:" + toggle_dir4 +
-                                ",est_dwell:" + val_dir4 + "\r\n";
+                                ":est_status:" + est_status +
+                                ",est_power:" + est_power +
+                                ",est_dwell:" + est_dwell + "\r\n";
                 }
 
                 int selection_state = 0;
                 for (int i = 0; i < 3; i++)
                 {
-                    int out_dir4 = -1;
-                    int toggle_dir4 = -1;
-                    int val_dir4 = -1;
-                    int val32_dir4 = -1;
+                    int est_status = -1;
+                    int est_bank = -1;
+                    int est_start = -1;
+                    int est_len = -1;
                     BytesSend[(int)enm.SET_TAGSELECT_SELECTOR][4] = (byte)i;
                     BytesSendRecv2(enm.SET_TAGSELECT_SELECTOR);
 
-                    GetDumpSpecial(enm.GET_TAGSELECT_STATUS, ref response_sub, i, ref out_dir4, 1);
-                    if (out_dir4 == 0) add_OKorNG(ref response, response_sub, (g_NowSetting.filterstatus[i] == out_dir4) ? true : false);
-                    if (out_dir4 > 0)
+                    GetDumpSpecial(enm.GET_TAGSELECT_STATUS, ref response_sub, i, ref est_status, 1);
+                    if (est_status == 0) add_OKorNG(ref response, response_sub, (g_NowSetting.filterstatus[i] == est_status) ? true : false);
+                    if (est_status > 0)
                     {
                         selection_state++;
-                        int out_dir4_matched = selection_state == 1 ? 0x09 : 0x29;
-                        int out_dir4_unmatched = selection_state == 1 ? 0x49 : 0x59;
+                        int status_matched = selection_state == 1 ? 0x09 : 0x29;
+                        int status_unmatched = selection_state == 1 ? 0x49 : 0x59;
                         // FILTER status MATCHED==1 UNM ATCHED==2
                         add_OKorNG(ref response, response_sub,
-                             (g_NowSetting.filterstatus[i] == 1 && out_dir4 == out_dir4_matched) ||
-                             (g_NowSetting.filterstatus[i] == 2 && out_dir4 == out_dir4_unmatched) ? true : false);
-                        if ((g_NowSetting.filterstatus[i] == 1 && out_dir4 == out_dir4_matched) ||
-                             (g_NowSetting.filterstatus[i] == 2 && out_dir4 == out_dir4_unmatched))
-                            out_dir4 = g_NowSetting.filterstatus[i];
+                             (g_NowSetting.filterstatus[i] == 1 && est_status == status_matched) ||
+                             (g_NowSetting.filterstatus[i] == 2 && est_status == status_unmatched) ? true : false);
+                        if ((g_NowSetting.filterstatus[i] == 1 && est_status == status_matched) ||
+                             (g_NowSetting.filterstatus[i] == 2 && est_status == status_unmatched))
+                            est_status = g_NowSetting.filterstatus[i];
                         else
-                            out_dir4 = -1;
+                            est_status = -1;
                     }
-                    GetDumpSpecial(enm.GET_TAGSELECT_MEMORYBANK, ref response_sub, i, ref toggle_dir4, 1);
-                    add_OKorNG(ref response, response_sub, (g_NowSetting.f_memorybank[i] == toggle_dir4) ? true : false);
+                    GetDumpSpecial(enm.GET_TAGSELECT_MEMORYBANK, ref response_sub, i, ref est_bank, 1);
+                    add_OKorNG(ref response, response_sub, (g_NowSetting.f_memorybank[i] == est_bank) ? true : false);
 
-                    GetDumpSpecial(enm.GET_TAGSELECT_STARTBIT, ref response_sub, i, ref val_dir4, 1);
-                    add_OKorNG(ref response, response_sub, (g_NowSetting.f_start_bit[i] == val_dir4) ? true : false);
+                    GetDumpSpecial(enm.GET_TAGSELECT_STARTBIT, ref response_sub, i, ref est_start, 1);
+                    add_OKorNG(ref response, response_sub, (g_NowSetting.f_start_bit[i] == est_start) ? true : false);
 
-                    GetDumpSpecial(enm.GET_TAGSELECT_MASKLENBIT, ref response_sub, i, ref val32_dir4, 1);
-                    add_OKorNG(ref response, response_sub, (g_NowSetting.f_masklen_bit[i] == val32_dir4) ? true : false);
+                    GetDumpSpecial(enm.GET_TAGSELECT_MASKLENBIT, ref response_sub, i, ref est_len, 1);
+                    add_OKorNG(ref response, response_sub, (g_NowSetting.f_masklen_bit[i] == est_len) ? true : false);
 
                     response += "     filter" + (i + 1) +
                                 ":api_status:" + g_NowSetting.filterstatus[i] +
@@ -487,10 +487,10 @@ namespace MineZa
                                 ",api_start:" + g_NowSetting.f_start_bit[i] +
                                 ",api_len:" + g_NowSetting.f_masklen_bit[i] + "\r\n";
                     response += "     filter" + (i + 1) +
-                                ":est_status:" + out_dir4 +
-                                ",est_bank:" + toggle_dir4 +
-                                ",est_start:" + val_dir4 +
-                                ",est_len:" + val32_dir4 + "\r\n";
+                                ":est_status:" + est_status +
+                                ",est_bank:" + est_bank +
+                                ",est_start:" + est_start +
+                                ",est_len:" + est_len + "\r\n";
 
                     {
                         int bytes = g_NowSetting.f_mask[i].Length / 2;
@@ -504,17 +504,17 @@ namespace MineZa
 
                         for (int j = 0; j < blocks; j++)
                         {
-                            uint val32_dir4a = 0;
+                            uint mask_data = 0;
                             int block = j == blocks - 1 ? bytes % 4 : 4; // 32bit = 4bytes
                             if (block > 0)
                             {
                                 cur_bytes += block;
                                 BytesSend[(int)enm.GET_TAGSELECT_MASKDATA][2] = (byte)(5 + j);
-                                GetDumpSpecial(enm.GET_TAGSELECT_MASKDATA, ref response_sub, j, ref val32_dir4a, block);
-                                if (block == 1) str += String.Format("{0:X2}", val32_dir4a);
-                                if (block == 2) str += String.Format("{0:X4}", val32_dir4a);
-                                if (block == 3) str += String.Format("{0:X6}", val32_dir4a);
-                                if (block == 4) str += String.Format("{0:X8}", val32_dir4a);
+                                GetDumpSpecial(enm.GET_TAGSELECT_MASKDATA, ref response_sub, j, ref mask_data, block);
+                                if (block == 1) str += String.Format("{0:X2}", mask_data);
+                                if (block == 2) str += String.Format("{0:X4}", mask_data);
+                                if (block == 3) str += String.Format("{0:X6}", mask_data);
+                                if (block == 4) str += String.Format("{0:X8}", mask_data);
                             }
                         }
                         response_sub = "filter" + (i + 1) +
