@@ -546,7 +546,7 @@ namespace MineZa
             if (qv == 0) { min = 0; max = 1; }
             if (qv == 1) { min = 2; max = 2; }
             if (qv == 2) { min = 3; max = 6; }
-            if (qv == 3) { min = 7; max = MAX_NEWSETTING; }
+            if (qv == 3) { min = 7; max = 15; }
             if (qv == 4) { min = 16; max = 30; }
             if (qv == 5) { min = 31; max = 50; }
             if (qv == 6) { min = 51; max = 100; }
