@@ -556,18 +556,18 @@ namespace MineZa
             if (qv >= 10) { min = 801; max = 65535; }
         }
 
-        private bool ExecAccessXOnce(int async, int id, int continue_flg)
+        private bool ExecAccessXOnce(int async, int reading_type, int continue_flg)
         {
-            if (g_InvAccess_reading_type != id || !g_InvAccess_skip_set_flg)
+            if (g_InvAccess_reading_type != reading_type || !g_InvAccess_skip_set_flg)
             {
                 g_InvAccess_skip_set_flg = true;
 
-                g_InvAccess_reading_type = id;
+                g_InvAccess_reading_type = reading_type;
                 SetSessionPopulation(g_NowSetting.session, g_NowSetting.population, g_InvAccess_reading_type);
-                if (id == READING_TYPE_READ) SetAccessRead_sub();
-                if (id == READING_TYPE_WRITE) SetAccessWrite_sub();
-                if (id == READING_TYPE_KILL) SetAccessKill_sub();
-                if (id == READING_TYPE_LOCK) SetAccessLock_sub();
+                if (reading_type == READING_TYPE_READ) SetAccessRead_sub();
+                if (reading_type == READING_TYPE_WRITE) SetAccessWrite_sub();
+                if (reading_type == READING_TYPE_KILL) SetAccessKill_sub();
+                if (reading_type == READING_TYPE_LOCK) SetAccessLock_sub();
 
             }
             //常時モードでタグがヒットした場合は、計測を再始動する。
@@ -600,7 +600,7 @@ namespace MineZa
                 {
                     if (g_LOG_INFO)
                         Log_WriteLine("ExecAccessXOnce() success. async=" + async +
-                                              " id=" + id + " continue_flg=" + continue_flg);
+                                              " id=" + reading_type + " continue_flg=" + continue_flg);
                     return true;
 
                 }
@@ -628,7 +628,7 @@ namespace MineZa
             g_InvAccess_start1time_flg = false;
             if (g_LOG_INFO)
                 Log_WriteLine("ExecAccessXOnce() success. async=" + async +
-                                              " id=" + id + " continue_flg=" + continue_flg);
+                                              " id=" + reading_type + " continue_flg=" + continue_flg);
             return true;
         }
 
