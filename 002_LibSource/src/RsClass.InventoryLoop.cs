@@ -20,7 +20,7 @@ namespace MineZa
                 if (port != null && port.IsOpen)
                 {
                     if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- GET ambient temp sensor", SER_REQ);
-                    BytesSend[61][2] = 6;
+                    BytesSend[(int)enm.GET_TEMP_SENSOR][2] = 6;
                     if (BytesSendRecv(enm.GET_TEMP_SENSOR))
                     {
                         if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- GET ambient temp sensor value=" + (sbyte)BytesRecv[0], SER_RES);
@@ -297,21 +297,21 @@ namespace MineZa
 
             if (g_NowSetting.session == 0)
             {
-                BytesSend[26][4] = (byte)0;
+                BytesSend[(int)enm.SET_INVENTORY_CONFIG][4] = (byte)0;
             }
             else
             {
-                BytesSend[26][4] = (byte)1;
+                BytesSend[(int)enm.SET_INVENTORY_CONFIG][4] = (byte)1;
                 inv_config_flag = 1;
             }
             if (g_NowSetting.filterstatus[0] >= 1 || g_NowSetting.filterstatus[1] >= 1 || g_NowSetting.filterstatus[2] >= 1)
             {
-                BytesSend[26][5] = (byte)(64+0);/*fixed flg  MB=00*/
+                BytesSend[(int)enm.SET_INVENTORY_CONFIG][5] = (byte)(64+0);/*fixed flg  MB=00*/
                 filter_config_flag = 1;
             }
             else
             {
-                BytesSend[26][5] = (byte)0; /*fixed flg  MB=00*/
+                BytesSend[(int)enm.SET_INVENTORY_CONFIG][5] = (byte)0; /*fixed flg  MB=00*/
             }
             /* INVENTORY_EXEC StopCondition_stop_count Setting */
             int stopcnt = (g_NowSetting.stop_counter - g_TagList_last);
@@ -320,8 +320,8 @@ namespace MineZa
 
             if (stopcnt > 0)
             {
-                BytesSend[26][4] += (byte)((stopcnt % 4) * 64);
-                BytesSend[26][5] += ((byte)(stopcnt / 4));
+                BytesSend[(int)enm.SET_INVENTORY_CONFIG][4] += (byte)((stopcnt % 4) * 64);
+                BytesSend[(int)enm.SET_INVENTORY_CONFIG][5] += ((byte)(stopcnt / 4));
             }
             else
             {
@@ -333,12 +333,12 @@ namespace MineZa
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SETW_INVENTORY_EXEC", SER_REQ);
             switch (g_InvAccess_reading_type)
             {
-                case READING_TYPE_INV: BytesSend[28][4] = (byte)15; break;
-                case READING_TYPE_READ: BytesSend[28][4] = (byte)16; break;
-                case READING_TYPE_WRITE: BytesSend[28][4] = (byte)17; break;
-                case READING_TYPE_LOCK: BytesSend[28][4] = (byte)18; break;
-                case READING_TYPE_KILL: BytesSend[28][4] = (byte)19; break;
-                case READING_TYPE_NXP_KILL: BytesSend[28][4] = (byte)18; break;
+                case READING_TYPE_INV: BytesSend[(int)enm.SETW_INVENTORY_EXEC][4] = (byte)15; break;
+                case READING_TYPE_READ: BytesSend[(int)enm.SETW_INVENTORY_EXEC][4] = (byte)16; break;
+                case READING_TYPE_WRITE: BytesSend[(int)enm.SETW_INVENTORY_EXEC][4] = (byte)17; break;
+                case READING_TYPE_LOCK: BytesSend[(int)enm.SETW_INVENTORY_EXEC][4] = (byte)18; break;
+                case READING_TYPE_KILL: BytesSend[(int)enm.SETW_INVENTORY_EXEC][4] = (byte)19; break;
+                case READING_TYPE_NXP_KILL: BytesSend[(int)enm.SETW_INVENTORY_EXEC][4] = (byte)18; break;
             }
             BytesSendRecv(enm.SETW_INVENTORY_EXEC);
 

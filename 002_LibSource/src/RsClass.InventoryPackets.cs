@@ -10,7 +10,7 @@ namespace MineZa
             g_buf_stt = 0;
             g_buf_end = 0;
             int recv = BytesRecv_Th_Read(8); //RS232C
-            if (BytesSend[30][0] == buf[0] && BytesSend[30][1] == buf[1] && BytesSend[30][2] == buf[2] && BytesSend[30][3] == buf[3])
+            if (BytesSend[(int)enm.RECV_CMD_BEGIN][0] == buf[0] && BytesSend[(int)enm.RECV_CMD_BEGIN][1] == buf[1] && BytesSend[(int)enm.RECV_CMD_BEGIN][2] == buf[2] && BytesSend[(int)enm.RECV_CMD_BEGIN][3] == buf[3])
             {
                 if (g_BytesSend_num == 28)
                 {
@@ -111,7 +111,7 @@ namespace MineZa
                     Log_WriteLine("★★★ ERROR: BytesSendRecv_SETW_INV() g_buf_end must be 32 at least: " + g_buf_end);
                     goto RETURN_FALSE;
                 }
-                else if (BytesSend[29][0] == buf[g_buf_stt + 0] && BytesSend[29][2] == buf[g_buf_stt + 2] && BytesSend[29][3] == buf[g_buf_stt + 3])
+                else if (BytesSend[(int)enm.RECV_INVENTORY_RESPONSE][0] == buf[g_buf_stt + 0] && BytesSend[(int)enm.RECV_INVENTORY_RESPONSE][2] == buf[g_buf_stt + 2] && BytesSend[(int)enm.RECV_INVENTORY_RESPONSE][3] == buf[g_buf_stt + 3])
                 {
                     if (BytesSendRecv_SETW_INV_process_inventory())
                     {
@@ -121,7 +121,7 @@ namespace MineZa
                         goto RETURN_FALSE;
                     }
                 }
-                else if (BytesSend[32][0] == buf[g_buf_stt + 0] && BytesSend[32][2] == buf[g_buf_stt + 2] && BytesSend[32][3] == buf[g_buf_stt + 3])
+                else if (BytesSend[(int)enm.RECV_ACCESS_RESPONSE][0] == buf[g_buf_stt + 0] && BytesSend[(int)enm.RECV_ACCESS_RESPONSE][2] == buf[g_buf_stt + 2] && BytesSend[(int)enm.RECV_ACCESS_RESPONSE][3] == buf[g_buf_stt + 3])
                 {
                     if (BytesSendRecv_SETW_INV_process_access())
                     {
@@ -416,12 +416,12 @@ namespace MineZa
         private bool BytesSendRecv_SETW_INV_process_end()
         {
             if (g_LOG_DEBUG) Log_WriteLine("BytesSendRecv_SETW_INV_process_end()...");
-            if (BytesSend[31][0] == buf[g_buf_stt + 0] && BytesSend[31][1] == buf[g_buf_stt + 1] && BytesSend[31][2] == buf[g_buf_stt + 2] && BytesSend[31][3] == buf[g_buf_stt + 3])
+            if (BytesSend[(int)enm.RECV_CMD_END][0] == buf[g_buf_stt + 0] && BytesSend[(int)enm.RECV_CMD_END][1] == buf[g_buf_stt + 1] && BytesSend[(int)enm.RECV_CMD_END][2] == buf[g_buf_stt + 2] && BytesSend[(int)enm.RECV_CMD_END][3] == buf[g_buf_stt + 3])
             {
                 if (g_LOG_DEBUG) Log_WriteLine("BytesSendRecv_SETW_INV_process_end() success.");
                 check_MACERROR();
             }
-            else if (BytesSend[31][0] == buf[g_buf_stt + 0] && BytesSend[31][2] == buf[g_buf_stt + 2] && BytesSend[31][3] == buf[g_buf_stt + 3])
+            else if (BytesSend[(int)enm.RECV_CMD_END][0] == buf[g_buf_stt + 0] && BytesSend[(int)enm.RECV_CMD_END][2] == buf[g_buf_stt + 2] && BytesSend[(int)enm.RECV_CMD_END][3] == buf[g_buf_stt + 3])
             {
                 if (g_NowSetting.modeindex != 3)
                     Log_WriteLine("★★★ ERROR: BytesSendRecv_SETW_INV_process_end() with Mac_Access_Error_Code:" + buf[g_buf_stt + 1]);

@@ -643,10 +643,10 @@ namespace MineZa
 
 			if( parse_ok )
 			{
-				BytesSend[48][0] = Convert.ToByte( get_command.Substring( 0 , 2 ) , 16 ) ;
-				BytesSend[48][1] = Convert.ToByte( get_command.Substring( 3 , 2 ) , 16 ) ;
-				BytesSend[48][2] = Convert.ToByte( get_command.Substring( 6 , 2 ) , 16 ) ;
-				BytesSend[48][3] = Convert.ToByte( get_command.Substring( 9 , 2 ) , 16 ) ;
+				BytesSend[(int)enm.GET_ANY_COMMAND][0] = Convert.ToByte( get_command.Substring( 0 , 2 ) , 16 ) ;
+				BytesSend[(int)enm.GET_ANY_COMMAND][1] = Convert.ToByte( get_command.Substring( 3 , 2 ) , 16 ) ;
+				BytesSend[(int)enm.GET_ANY_COMMAND][2] = Convert.ToByte( get_command.Substring( 6 , 2 ) , 16 ) ;
+				BytesSend[(int)enm.GET_ANY_COMMAND][3] = Convert.ToByte( get_command.Substring( 9 , 2 ) , 16 ) ;
 				if( g_LOG_DEBUG )		Log_WriteLine("----------------------------------------------- Process_065getanycommand command=" + get_command , SER_REQ);
 				if( BytesSendRecv(enm.GET_ANY_COMMAND) )
 				{
@@ -700,14 +700,14 @@ namespace MineZa
 
 			if( parse_ok )
 			{
-				BytesSend[47][0] = Convert.ToByte( get_command.Substring( 0 , 2 ) , 16 ) ;
-				BytesSend[47][1] = Convert.ToByte( get_command.Substring( 3 , 2 ) , 16 ) ;
-				BytesSend[47][2] = Convert.ToByte( get_command.Substring( 6 , 2 ) , 16 ) ;
-				BytesSend[47][3] = Convert.ToByte( get_command.Substring( 9 , 2 ) , 16 ) ;
-				BytesSend[47][4] = Convert.ToByte( get_command.Substring( 12 , 2 ) , 16 ) ;
-				BytesSend[47][5] = Convert.ToByte( get_command.Substring( 15 , 2 ) , 16 ) ;
-				BytesSend[47][6] = Convert.ToByte( get_command.Substring( 18 , 2 ) , 16 ) ;
-				BytesSend[47][7] = Convert.ToByte( get_command.Substring( 21 , 2 ) , 16 ) ;
+				BytesSend[(int)enm.SET_ANY_COMMAND][0] = Convert.ToByte( get_command.Substring( 0 , 2 ) , 16 ) ;
+				BytesSend[(int)enm.SET_ANY_COMMAND][1] = Convert.ToByte( get_command.Substring( 3 , 2 ) , 16 ) ;
+				BytesSend[(int)enm.SET_ANY_COMMAND][2] = Convert.ToByte( get_command.Substring( 6 , 2 ) , 16 ) ;
+				BytesSend[(int)enm.SET_ANY_COMMAND][3] = Convert.ToByte( get_command.Substring( 9 , 2 ) , 16 ) ;
+				BytesSend[(int)enm.SET_ANY_COMMAND][4] = Convert.ToByte( get_command.Substring( 12 , 2 ) , 16 ) ;
+				BytesSend[(int)enm.SET_ANY_COMMAND][5] = Convert.ToByte( get_command.Substring( 15 , 2 ) , 16 ) ;
+				BytesSend[(int)enm.SET_ANY_COMMAND][6] = Convert.ToByte( get_command.Substring( 18 , 2 ) , 16 ) ;
+				BytesSend[(int)enm.SET_ANY_COMMAND][7] = Convert.ToByte( get_command.Substring( 21 , 2 ) , 16 ) ;
 				if( BytesSendRecv(enm.SET_ANY_COMMAND) )
 				{
 					if( g_LOG_DEBUG )		Log_WriteLine("----------------------------------------------- Process_066setanycommand command=" + get_command , SER_REQ);
