@@ -12,7 +12,7 @@ namespace MineZa
             int recv = BytesRecv_Th_Read(8); //RS232C
             if (BytesSend[(int)enm.RECV_CMD_BEGIN][0] == buf[0] && BytesSend[(int)enm.RECV_CMD_BEGIN][1] == buf[1] && BytesSend[(int)enm.RECV_CMD_BEGIN][2] == buf[2] && BytesSend[(int)enm.RECV_CMD_BEGIN][3] == buf[3])
             {
-                if (g_BytesSend_num == 28)
+                if (g_BytesSend_num == (int)enm.SETW_INVENTORY_EXEC)
                 {
                     if (g_buf_end < 16) recv = BytesRecv_Th_Read(16 - g_buf_end); //RS232C
                     if (g_buf_end < 16)
@@ -28,7 +28,7 @@ namespace MineZa
                             goto RETURN_FALSE;
                     }
                 }
-                else if (g_BytesSend_num == 60)
+                else if (g_BytesSend_num == (int)enm.SETW_GPIO_IN_EXEC)
                 {
                     if (g_buf_end < 44) recv = BytesRecv_Th_Read(44 - g_buf_end); //RS232C
                     if (g_buf_end != 44)
@@ -50,7 +50,7 @@ namespace MineZa
                         }
                     }
                 }
-                else if (g_BytesSend_num == 65)
+                else if (g_BytesSend_num == (int)enm.SETW_OEM_READ)
                 {
                     if (g_buf_end < 48) recv = BytesRecv_Th_Read(48 - g_buf_end); //RS232C
                     if (g_buf_end != 48)
