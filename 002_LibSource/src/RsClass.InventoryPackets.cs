@@ -323,7 +323,7 @@ namespace MineZa
                 {
                     case READING_TYPE_INV:
                         break;
-                    case 23: //ReadSuccess
+                    case READING_TYPE_READ: //ReadSuccess
                         if (g_TagList[g_TagList_access].AccessData.StartsWith("READ_SUCCESS"))
                         {
                             if (g_LOG_DEBUG) Log_WriteLine("                    READ_ERROR_AFTER_SUCCESS_" + g_InvAccess_last_error_code);
@@ -331,7 +331,7 @@ namespace MineZa
                         else
                             g_TagList[g_TagList_access].AccessData = "READ_ERROR_" + g_InvAccess_last_error_code;
                         break;
-                    case 33: //WriteSuccess
+                    case READING_TYPE_WRITE: //WriteSuccess
                         if (g_TagList[g_TagList_access].AccessData.StartsWith("WRITE_SUCCESS"))
                         {
                             if (g_LOG_DEBUG) Log_WriteLine("                    WRITE_ERROR_AFTER_SUCCESS_" + g_InvAccess_last_error_code);
@@ -339,7 +339,7 @@ namespace MineZa
                         else
                             g_TagList[g_TagList_access].AccessData = "WRITE_ERROR_" + g_InvAccess_last_error_code;
                         break;
-                    case 43: //KillSuccess
+                    case READING_TYPE_KILL: //KillSuccess
                         if (g_TagList[g_TagList_access].AccessData.StartsWith("KILL_SUCCESS"))
                         {
                             if (g_LOG_DEBUG) Log_WriteLine("                    KILL_ERROR_AFTER_SUCCESS_" + g_InvAccess_last_error_code);
@@ -347,7 +347,7 @@ namespace MineZa
                         else
                             g_TagList[g_TagList_access].AccessData = "KILL_ERROR_" + g_InvAccess_last_error_code;
                         break;
-                    case 53: //LockSuccess
+                    case READING_TYPE_LOCK: //LockSuccess
                         if (g_TagList[g_TagList_access].AccessData.StartsWith("LOCK_SUCCESS"))
                         {
                             if (g_LOG_DEBUG) Log_WriteLine("                    LOCK_ERROR_AFTER_SUCCESS_" + g_InvAccess_last_error_code);
@@ -386,19 +386,19 @@ namespace MineZa
                 {
                     case READING_TYPE_INV:
                         break;
-                    case 23: //ReadSuccess
+                    case READING_TYPE_READ: //ReadSuccess
                         if (g_LOG_INFO) Log_WriteLine("                    (ReadSuccess Data=" + AccessPacket2_Data + ")");
                         g_TagList[g_TagList_access].AccessData = "READ_SUCCESS_" + AccessPacket2_Data;
                         break;
-                    case 33: //WriteSuccess
+                    case READING_TYPE_WRITE: //WriteSuccess
                         if (g_LOG_INFO) Log_WriteLine("                    (WriteSuccess)");
                         g_TagList[g_TagList_access].AccessData = "WRITE_SUCCESS";
                         break;
-                    case 43: //KillSuccess
+                    case READING_TYPE_KILL: //KillSuccess
                         if (g_LOG_INFO) Log_WriteLine("                    (KillSuccess)");
                         g_TagList[g_TagList_access].AccessData = "KILL_SUCCESS";
                         break;
-                    case 53: //LockSuccess
+                    case READING_TYPE_LOCK: //LockSuccess
                         if (g_LOG_INFO) Log_WriteLine("                    (LockSuccess)");
                         g_TagList[g_TagList_access].AccessData = "LOCK_SUCCESS";
                         break;
@@ -598,19 +598,19 @@ namespace MineZa
                             string cmdstr = "";
                             switch (g_InvAccess_reading_type)
                             {
-                                case 13:
+                                case READING_TYPE_INV:
                                     cmdstr = "Inv ";
                                     break;
-                                case 23:
+                                case READING_TYPE_READ:
                                     cmdstr = "Read ";
                                     break;
-                                case 33:
+                                case READING_TYPE_WRITE:
                                     cmdstr = "Write ";
                                     break;
-                                case 43:
+                                case READING_TYPE_KILL:
                                     cmdstr = "Kill ";
                                     break;
-                                case 53:
+                                case READING_TYPE_LOCK:
                                     cmdstr = "Lock ";
                                     break;
                             }

@@ -396,11 +396,11 @@ namespace MineZa
 			{
 				switch( g_InvAccess_reading_type )
 				{
-					case 13 : mesg = "started_inventory" ; break;
-					case 23 : mesg = "started_access_read" ; break;
-					case 33 : mesg = "started_access_write" ; break;
-					case 43 : mesg = "started_access_kill" ; break;
-					case 53 : mesg = "started_access_lock" ; break;
+					case READING_TYPE_INV : mesg = "started_inventory" ; break;
+					case READING_TYPE_READ : mesg = "started_access_read" ; break;
+					case READING_TYPE_WRITE : mesg = "started_access_write" ; break;
+					case READING_TYPE_KILL : mesg = "started_access_kill" ; break;
+					case READING_TYPE_LOCK : mesg = "started_access_lock" ; break;
 				}
 			}
 			else
