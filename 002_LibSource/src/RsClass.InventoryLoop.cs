@@ -515,13 +515,13 @@ namespace MineZa
         {
             int dba = 0;
             int rssi = 0;
-            if (b1 < READING_TYPE_READ || b1 > 139) return 0; //<-123-0dBm 140=<-123+0dBm 0=own
+            if (b1 < 23 || b1 > 139) return 0; //<-123-0dBm 140=<-123+0dBm 0=own
             {
-                if (b1 >= READING_TYPE_READ && b1 <= 52) //123-123+0dBm
+                if (b1 >= 23 && b1 <= 52) //123-123+0dBm
                 {
                     rssi = -1;
                 }
-                else if (b1 >= READING_TYPE_LOCK && b1 <= 59) //123+1dBm
+                else if (b1 >= 53 && b1 <= 59) //123+1dBm
                 {
                     rssi = 0;
                 }
