@@ -733,7 +733,7 @@ namespace MineZa
                 if (value != "")
                 {
                     if (g_LOG_INFO) Log_WriteLine("read_ini_str() success. " + p_section + " " + p_key + "=" + value);
-                    return (string)value;
+                    return value;
                 }
                 if (g_LOG_INFO) Log_WriteLine("read_ini_str() " + p_key + " doesn't exist. use default: " + p_default);
                 return p_default;
@@ -767,7 +767,7 @@ namespace MineZa
                 if (value != "")
                 {
                     uint ret;
-                    if (!uint.TryParse((string)value, out ret) || ret < p_min || ret > p_max)
+                    if (!uint.TryParse(value, out ret) || ret < p_min || ret > p_max)
                     {
                         Log_WriteLine("★★★ ERROR: read_ini_uint() " + p_key + "'s value is out of range: " + value);
                         return p_default;
@@ -808,7 +808,7 @@ namespace MineZa
                 {
 
                     int ret;
-                    if (!int.TryParse((string)value, out ret) || ret < p_min || ret > p_max)
+                    if (!int.TryParse(value, out ret) || ret < p_min || ret > p_max)
                     {
                         Log_WriteLine("★★★ ERROR: read_ini_int() " + p_key + "'s value is out of range: " + value);
                         return p_default;

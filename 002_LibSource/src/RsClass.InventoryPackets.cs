@@ -152,7 +152,7 @@ namespace MineZa
             if (g_LOG_DEBUG) Log_WriteLine("BytesSendRecv_SETW_INV_process_inventory()...");
             byte flags = buf[g_buf_stt + 1];
             Int16 inventoryPktLen = (Int16)((buf[g_buf_stt + 4 + 1] << 8) + buf[g_buf_stt + 4 + 0]);
-            EpcWordLen = (Int16)(((((Int16)inventoryPktLen - 3) * 4 - (flags >> 6) - 4) / 2));
+            EpcWordLen = (Int16)((((inventoryPktLen - 3) * 4 - (flags >> 6) - 4) / 2));
             int want_len = 8 + inventoryPktLen * 4;
             if (g_buf_end - g_buf_stt < want_len) BytesRecv_Th_Read(want_len - (g_buf_end - g_buf_stt)); //RS232C
             if (g_buf_end - g_buf_stt < want_len)
@@ -368,8 +368,8 @@ namespace MineZa
                 }
                 string AccessPacket2_Data = "";
                 sb.Clear();
-                Int16 AccessPacket2_Length = (Int16)(((Int16)AccessPacket_Length - 3) * 4 - (AccessPacket_Flags >> 6));
-                for (int i = 0; i < (Int16)AccessPacket2_Length; i++)
+                Int16 AccessPacket2_Length = (Int16)((AccessPacket_Length - 3) * 4 - (AccessPacket_Flags >> 6));
+                for (int i = 0; i < AccessPacket2_Length; i++)
                 {
                     sb.AppendFormat("{0:X2}", buf[g_buf_stt + 16 + 4 + i]);
                 }
