@@ -684,8 +684,7 @@ namespace MineZa
 
         int CalcEpcLen(byte b1)
         {
-            int ret = b1 / 8;
-            return ret;
+            return b1 / 8;
         }
 
 

@@ -262,15 +262,13 @@ namespace MineZa
 
         private byte[] FromHexString(string str)
         {
-            Int32 dataLength = str.Length;
-            int BLEC = dataLength / 2;
+            int BLEC = str.Length / 2;
             byte[] dt = new byte[BLEC];
 
             int BC = 0;
             for (int k = 0; k < BLEC; k++)
             {
-                var x = Convert.ToByte(str.Substring(BC, 2), 16);
-                dt[k] = x;
+                dt[k] = Convert.ToByte(str.Substring(BC, 2), 16);
                 BC += 2;
             }
             return dt;

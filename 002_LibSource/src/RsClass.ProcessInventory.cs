@@ -52,8 +52,7 @@ namespace MineZa
 			}
 
 
-			bool ret = CheckConnect( 1 ) ;
-			if( ! ret )
+			if( ! CheckConnect( 1 ) )
 			{
 				return_str_2 = make_json_data( new string[] { "response" , "0" + id + "1" , "message" , return_str + "_start_ERROR_module_no_response" } );
 				if( g_LOG_DEBUG )		Log_WriteLine("Process_0x3start() id=" + id + " start_ERROR_module_no_response");
