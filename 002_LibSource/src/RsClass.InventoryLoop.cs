@@ -163,9 +163,9 @@ namespace MineZa
                 {
                     if (g_max_port_num == 6)
                     {
-                        int addr = Get_a7GPI(2);
+                        int gpi_val = Get_a7GPI(2);
                         //2or3
-                        int curr = ((addr < 2) ? 0 : 1);
+                        int curr = ((gpi_val < 2) ? 0 : 1);
                         //get from port
                         if (!(CalcTickSpan(g_gpi1_tick, GetTickCount()) > 0)) g_gpi_hystr[1] = curr;
                         if (g_gpi1_now != curr)
@@ -179,8 +179,8 @@ namespace MineZa
                     }
                     else
                     {
-                        int addr = Get_a7GPI(12);
-                        int curr = ((addr < 8) ? 0 : 1);
+                        int gpi_val = Get_a7GPI(12);
+                        int curr = ((gpi_val < 8) ? 0 : 1);
 
                         //get from port
                         if (!(CalcTickSpan(g_gpi2_tick, GetTickCount()) > 0)) g_gpi_hystr[2] = curr;
@@ -191,10 +191,10 @@ namespace MineZa
                             }
                         g_gpi2_now = curr;
 
-                        if (addr >= 8) addr = addr - 8;
+                        if (gpi_val >= 8) gpi_val = gpi_val - 8;
 
-                        if (addr < 4) addr = 0; else addr = 1;
-                        curr = addr;
+                        if (gpi_val < 4) gpi_val = 0; else gpi_val = 1;
+                        curr = gpi_val;
                         //get from port
                         if (!(CalcTickSpan(g_gpi1_tick, GetTickCount()) > 0)) g_gpi_hystr[1] = curr;
                         if (g_gpi1_now != curr)
