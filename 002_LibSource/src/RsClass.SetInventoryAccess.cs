@@ -181,18 +181,18 @@ namespace MineZa
         private bool SetAccessRead_sub()
         {
             // Access MemoryBank設定
-            BytesSend[READING_TYPE_WRITE][4 + 0] = (byte)(g_NowSetting.r_memorybank);
+            BytesSend[(int)enm.SET_ACCESS_MEMORYBANK][4 + 0] = (byte)(g_NowSetting.r_memorybank);
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET access MemoryBank Rsv(0) Epc(1) TID(2) Usr(3) =" + g_NowSetting.r_memorybank, SER_REQ);
             BytesSendRecv(enm.SET_ACCESS_MEMORYBANK);
 
             // Access start word(offset word)設定
-            BytesSend[READING_TYPE_WRITE + 1][4 + 0] = (byte)((g_NowSetting.r_start_word % 256));
-            BytesSend[READING_TYPE_WRITE + 1][4 + 1] = (byte)((g_NowSetting.r_start_word / 256));
+            BytesSend[(int)enm.SET_ACCESS_START_WORD][4 + 0] = (byte)((g_NowSetting.r_start_word % 256));
+            BytesSend[(int)enm.SET_ACCESS_START_WORD][4 + 1] = (byte)((g_NowSetting.r_start_word / 256));
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET access start word(offset word) =" + g_NowSetting.r_start_word, SER_REQ);
             BytesSendRecv(enm.SET_ACCESS_START_WORD);
 
             // Access Read data length in word設定
-            BytesSend[READING_TYPE_WRITE + 2][4 + 0] = (byte)((g_NowSetting.r_readlen_word));
+            BytesSend[(int)enm.SET_ACCESS_RWLEN_WORD][4 + 0] = (byte)((g_NowSetting.r_readlen_word));
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET access data length in word =" + g_NowSetting.r_readlen_word, SER_REQ);
             BytesSendRecv(enm.SET_ACCESS_RWLEN_WORD);
 
@@ -203,10 +203,10 @@ namespace MineZa
             int ibb = Int32.Parse(stemp.Substring(2, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
             int ib = Int32.Parse(stemp.Substring(4, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
             int i = Int32.Parse(stemp.Substring(6, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
-            BytesSend[READING_TYPE_WRITE + 4][4 + 0] = (byte)((i));
-            BytesSend[READING_TYPE_WRITE + 4][4 + 1] = (byte)((ib));
-            BytesSend[READING_TYPE_WRITE + 4][4 + 2] = (byte)((ibb));
-            BytesSend[READING_TYPE_WRITE + 4][4 + 3] = (byte)((ibbb));
+            BytesSend[(int)enm.SET_ACCESS_PASSWORD][4 + 0] = (byte)((i));
+            BytesSend[(int)enm.SET_ACCESS_PASSWORD][4 + 1] = (byte)((ib));
+            BytesSend[(int)enm.SET_ACCESS_PASSWORD][4 + 2] = (byte)((ibb));
+            BytesSend[(int)enm.SET_ACCESS_PASSWORD][4 + 3] = (byte)((ibbb));
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET access password =********", SER_REQ);
             BytesSendRecv(enm.SET_ACCESS_PASSWORD);
 
@@ -292,18 +292,18 @@ namespace MineZa
         private bool SetAccessWrite_sub()
         {
             // Access MemoryBank設定
-            BytesSend[READING_TYPE_WRITE][4 + 0] = (byte)(g_NowSetting.w_memorybank);
+            BytesSend[(int)enm.SET_ACCESS_MEMORYBANK][4 + 0] = (byte)(g_NowSetting.w_memorybank);
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET access MemoryBank Rsv(0) Epc(1) TID(2) Usr(3) =" + g_NowSetting.w_memorybank, SER_REQ);
             BytesSendRecv(enm.SET_ACCESS_MEMORYBANK);
 
             // Access start word(offset word)設定
-            BytesSend[READING_TYPE_WRITE + 1][4 + 0] = (byte)((g_NowSetting.w_start_word % 256));
-            BytesSend[READING_TYPE_WRITE + 1][4 + 1] = (byte)((g_NowSetting.w_start_word / 256));
+            BytesSend[(int)enm.SET_ACCESS_START_WORD][4 + 0] = (byte)((g_NowSetting.w_start_word % 256));
+            BytesSend[(int)enm.SET_ACCESS_START_WORD][4 + 1] = (byte)((g_NowSetting.w_start_word / 256));
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET access start word(offset word) =" + g_NowSetting.w_start_word, SER_REQ);
             BytesSendRecv(enm.SET_ACCESS_START_WORD);
 
             // Access Write data length in word設定
-            BytesSend[READING_TYPE_WRITE + 2][4 + 0] = (byte)((g_NowSetting.w_writelen_word));
+            BytesSend[(int)enm.SET_ACCESS_RWLEN_WORD][4 + 0] = (byte)((g_NowSetting.w_writelen_word));
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET access data length in word =" + g_NowSetting.w_writelen_word, SER_REQ);
             BytesSendRecv(enm.SET_ACCESS_RWLEN_WORD);
 
@@ -314,10 +314,10 @@ namespace MineZa
             int ibb = Int32.Parse(stemp.Substring(2, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
             int ib = Int32.Parse(stemp.Substring(4, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
             int i = Int32.Parse(stemp.Substring(6, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
-            BytesSend[READING_TYPE_WRITE + 4][4 + 0] = (byte)((i));
-            BytesSend[READING_TYPE_WRITE + 4][4 + 1] = (byte)((ib));
-            BytesSend[READING_TYPE_WRITE + 4][4 + 2] = (byte)((ibb));
-            BytesSend[READING_TYPE_WRITE + 4][4 + 3] = (byte)((ibbb));
+            BytesSend[(int)enm.SET_ACCESS_PASSWORD][4 + 0] = (byte)((i));
+            BytesSend[(int)enm.SET_ACCESS_PASSWORD][4 + 1] = (byte)((ib));
+            BytesSend[(int)enm.SET_ACCESS_PASSWORD][4 + 2] = (byte)((ibb));
+            BytesSend[(int)enm.SET_ACCESS_PASSWORD][4 + 3] = (byte)((ibbb));
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET access password =********", SER_REQ);
             BytesSendRecv(enm.SET_ACCESS_PASSWORD);
 
@@ -343,23 +343,23 @@ namespace MineZa
                     {
                         sstemp = sstemp + g_NowSetting.w_writedata.Substring(ii * 2, 2) + " ";
 
-                        BytesSend[READING_TYPE_WRITE + 7][4 + (1 - iiMod2)] = (byte)uint.Parse(g_NowSetting.w_writedata.Substring(ii * 2, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
+                        BytesSend[(int)enm.SET_WRITEDATA][4 + (1 - iiMod2)] = (byte)uint.Parse(g_NowSetting.w_writedata.Substring(ii * 2, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
                     }
                     else
                     {
                         // データ不足なので穴埋めする
                         sstemp = sstemp + "oo " ;
 
-                        BytesSend[READING_TYPE_WRITE + 7][4 + (1 - iiMod2)] = 0;
+                        BytesSend[(int)enm.SET_WRITEDATA][4 + (1 - iiMod2)] = 0;
                     }
 
                     // Low側で送信する
                     if (iiMod2 == 1)
                     {
-                        BytesSend[READING_TYPE_WRITE + 6][4 + 0] = (byte)(iiDiv32);
+                        BytesSend[(int)enm.SET_WRITEDATA_SELECTOR][4 + 0] = (byte)(iiDiv32);
                         BytesSendRecv(enm.SET_WRITEDATA_SELECTOR); 
-                        BytesSend[READING_TYPE_WRITE + 7][0 + 2] = (byte)(9 + iiMod32Div2);
-                        BytesSend[READING_TYPE_WRITE + 7][0 + 6] = (byte)(ii / 2);     // write data word offset
+                        BytesSend[(int)enm.SET_WRITEDATA][0 + 2] = (byte)(9 + iiMod32Div2);
+                        BytesSend[(int)enm.SET_WRITEDATA][0 + 6] = (byte)(ii / 2);     // write data word offset
 
                         if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET writedata sel=" + iiDiv32 + " bank=" + iiMod32Div2 + " data=" + sstemp, SER_REQ);
                         BytesSendRecv(enm.SET_WRITEDATA);
@@ -415,10 +415,10 @@ namespace MineZa
             int ibb = Int32.Parse(stemp.Substring(2, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
             int ib = Int32.Parse(stemp.Substring(4, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
             int i = Int32.Parse(stemp.Substring(6, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
-            BytesSend[READING_TYPE_WRITE + 4][4 + 0] = (byte)((i));
-            BytesSend[READING_TYPE_WRITE + 4][4 + 1] = (byte)((ib));
-            BytesSend[READING_TYPE_WRITE + 4][4 + 2] = (byte)((ibb));
-            BytesSend[READING_TYPE_WRITE + 4][4 + 3] = (byte)((ibbb));
+            BytesSend[(int)enm.SET_ACCESS_PASSWORD][4 + 0] = (byte)((i));
+            BytesSend[(int)enm.SET_ACCESS_PASSWORD][4 + 1] = (byte)((ib));
+            BytesSend[(int)enm.SET_ACCESS_PASSWORD][4 + 2] = (byte)((ibb));
+            BytesSend[(int)enm.SET_ACCESS_PASSWORD][4 + 3] = (byte)((ibbb));
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET access password =********", SER_REQ);
             BytesSendRecv(enm.SET_ACCESS_PASSWORD);
 
@@ -428,10 +428,10 @@ namespace MineZa
             ibb = Int32.Parse(stemp.Substring(2, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
             ib = Int32.Parse(stemp.Substring(4, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
             i = Int32.Parse(stemp.Substring(6, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
-            BytesSend[READING_TYPE_WRITE + 5][4 + 0] = (byte)((i));
-            BytesSend[READING_TYPE_WRITE + 5][4 + 1] = (byte)((ib));
-            BytesSend[READING_TYPE_WRITE + 5][4 + 2] = (byte)((ibb));
-            BytesSend[READING_TYPE_WRITE + 5][4 + 3] = (byte)((ibbb));
+            BytesSend[(int)enm.SET_KILL_PASSWORD][4 + 0] = (byte)((i));
+            BytesSend[(int)enm.SET_KILL_PASSWORD][4 + 1] = (byte)((ib));
+            BytesSend[(int)enm.SET_KILL_PASSWORD][4 + 2] = (byte)((ibb));
+            BytesSend[(int)enm.SET_KILL_PASSWORD][4 + 3] = (byte)((ibbb));
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET kill password =********", SER_REQ);
             BytesSendRecv(enm.SET_KILL_PASSWORD);
 
@@ -791,10 +791,10 @@ namespace MineZa
                 String strLockBits = BitConverter.ToString(strLockBytes);
 
                 // Access Lock設定
-                BytesSend[READING_TYPE_WRITE + 3][4 + 0] = (byte)(strLockBytes[0]);
-                BytesSend[READING_TYPE_WRITE + 3][4 + 1] = (byte)(strLockBytes[1]);
-                BytesSend[READING_TYPE_WRITE + 3][4 + 2] = (byte)(strLockBytes[2]);
-                BytesSend[READING_TYPE_WRITE + 3][4 + 3] = (byte)(strLockBytes[3]);
+                BytesSend[(int)enm.SET_ACCESS_LOCK][4 + 0] = (byte)(strLockBytes[0]);
+                BytesSend[(int)enm.SET_ACCESS_LOCK][4 + 1] = (byte)(strLockBytes[1]);
+                BytesSend[(int)enm.SET_ACCESS_LOCK][4 + 2] = (byte)(strLockBytes[2]);
+                BytesSend[(int)enm.SET_ACCESS_LOCK][4 + 3] = (byte)(strLockBytes[3]);
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET access lock =********(" + strLockBits + ")", SER_REQ);
                 BytesSendRecv(enm.SET_ACCESS_LOCK);
 
@@ -805,10 +805,10 @@ namespace MineZa
                 int ibb = Int32.Parse(stemp.Substring(2, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
                 int ib = Int32.Parse(stemp.Substring(4, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
                 int i = Int32.Parse(stemp.Substring(6, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
-                BytesSend[READING_TYPE_WRITE + 4][4 + 0] = (byte)((i));
-                BytesSend[READING_TYPE_WRITE + 4][4 + 1] = (byte)((ib));
-                BytesSend[READING_TYPE_WRITE + 4][4 + 2] = (byte)((ibb));
-                BytesSend[READING_TYPE_WRITE + 4][4 + 3] = (byte)((ibbb));
+                BytesSend[(int)enm.SET_ACCESS_PASSWORD][4 + 0] = (byte)((i));
+                BytesSend[(int)enm.SET_ACCESS_PASSWORD][4 + 1] = (byte)((ib));
+                BytesSend[(int)enm.SET_ACCESS_PASSWORD][4 + 2] = (byte)((ibb));
+                BytesSend[(int)enm.SET_ACCESS_PASSWORD][4 + 3] = (byte)((ibbb));
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET access password =********", SER_REQ);
                 BytesSendRecv(enm.SET_ACCESS_PASSWORD);
 
