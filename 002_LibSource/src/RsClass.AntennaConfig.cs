@@ -24,12 +24,12 @@ namespace MineZa
 
             //SET channel_selector
             uint uch = (uint)(channel - 1);
-            this.BytesSend[8][4] = (byte)uch;                            // SET channel_selector
+            this.BytesSend[(int)enm.SET_WRITEREGISTER_CH_SELECTOR][4] = (byte)uch;                            // SET channel_selector
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET channel_selector=" + uch, SER_REQ);
             BytesSendRecv(enm.SET_WRITEREGISTER_CH_SELECTOR);
 
             //SET channel_enable_flg
-            this.BytesSend[10][4] = (byte)enable_flg;                    // SET channel_enable_flg
+            this.BytesSend[(int)enm.SET_READREGISTER_CH_ENABLE][4] = (byte)enable_flg;                    // SET channel_enable_flg
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET channel_enable_flg=" + enable_flg, SER_REQ);
             BytesSendRecv(enm.SET_READREGISTER_CH_ENABLE);
 
@@ -491,7 +491,7 @@ namespace MineZa
 
             SetAntennaportSelector(ant_id0to5);
             // Enable
-            this.BytesSend[16][4] = 0x01;                               // antenna_status   Enable
+            this.BytesSend[(int)enm.SET_ANTENNAPORT_STATUS][4] = 0x01;                               // antenna_status   Enable
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET antenna port status = 0x01", SER_REQ);
             this.BytesSendRecv(enm.SET_ANTENNAPORT_STATUS);
 
@@ -507,7 +507,7 @@ namespace MineZa
 
             SetAntennaportSelector(ant_id0to5);
             // Disable
-            this.BytesSend[16][4] = 0x00;                               // antenna_status   Disable
+            this.BytesSend[(int)enm.SET_ANTENNAPORT_STATUS][4] = 0x00;                               // antenna_status   Disable
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET antenna port status = 0x00", SER_REQ);
             this.BytesSendRecv(enm.SET_ANTENNAPORT_STATUS);
 
@@ -519,8 +519,8 @@ namespace MineZa
         {
             SetAntennaportSelector(ant_id0to5);
 
-            this.BytesSend[19][4] = (byte)(powerlevel % 256);                 // PowerLevel
-            this.BytesSend[19][5] = (byte)(powerlevel / 256);                 // PowerLevel
+            this.BytesSend[(int)enm.SET_ANTENNAPORT_POWER][4] = (byte)(powerlevel % 256);                 // PowerLevel
+            this.BytesSend[(int)enm.SET_ANTENNAPORT_POWER][5] = (byte)(powerlevel / 256);                 // PowerLevel
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET powerlevel(tenth dBm) =" + powerlevel, SER_REQ);
             this.BytesSendRecv(enm.SET_ANTENNAPORT_POWER);
 
@@ -532,8 +532,8 @@ namespace MineZa
         {
             SetAntennaportSelector(ant_id0to5);
 
-            this.BytesSend[18][4] = (byte)(dwelltime % 256);                   // dwelltime
-            this.BytesSend[18][5] = (byte)(dwelltime / 256);                   // dwelltime
+            this.BytesSend[(int)enm.SET_ANTENNAPORT_DWELLTIME][4] = (byte)(dwelltime % 256);                   // dwelltime
+            this.BytesSend[(int)enm.SET_ANTENNAPORT_DWELLTIME][5] = (byte)(dwelltime / 256);                   // dwelltime
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET dwelltime(ms) =" + dwelltime, SER_REQ);
             this.BytesSendRecv(enm.SET_ANTENNAPORT_DWELLTIME);
 
@@ -548,7 +548,7 @@ namespace MineZa
             for (int i = 0; i < g_max_port_num; i++)
             {
                 SetAntennaportSelector(i);
-                this.BytesSend[17][4] = (byte)(i % 4);				// physical_port_number
+                this.BytesSend[(int)enm.SET_ANTENNAPORT_PHYPORT][4] = (byte)(i % 4);				// physical_port_number
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET physical port number=" + (i % 4), SER_REQ);
                 this.BytesSendRecv(enm.SET_ANTENNAPORT_PHYPORT);
             }
@@ -563,7 +563,7 @@ namespace MineZa
                 return true;
             }
 
-            this.BytesSend[11][4] = (byte)ant_id0to5;
+            this.BytesSend[(int)enm.SET_ANTENNAPORT_SELECTOR][4] = (byte)ant_id0to5;
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET antenna port selector =" + ant_id0to5, SER_REQ);
             this.BytesSendRecv(enm.SET_ANTENNAPORT_SELECTOR);
 
