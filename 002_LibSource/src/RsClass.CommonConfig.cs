@@ -264,13 +264,13 @@ namespace MineZa
         {
             if (g_max_port_num == 6)
             {
-                BytesSend[41][4] = READING_TYPE_INV;
+                BytesSend[(int)enm.SET_GPIO_CFG][4] = READING_TYPE_INV;
             }
             else
             {
-                BytesSend[41][4] = 3;
+                BytesSend[(int)enm.SET_GPIO_CFG][4] = 3;
             }
-            if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET_GPIO_CFG val=" + BytesSend[41][4], SER_REQ);
+            if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET_GPIO_CFG val=" + BytesSend[(int)enm.SET_GPIO_CFG][4], SER_REQ);
             BytesSendRecv(enm.SET_GPIO_CFG);
 
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SETW_GPIO_CFG_EXEC", SER_REQ);
@@ -280,11 +280,11 @@ namespace MineZa
 
         private void Set_a7GPO(int mask, int val)
         {
-            BytesSend[42][4] = (byte)mask;
+            BytesSend[(int)enm.SET_GPIO_OUTMSK][4] = (byte)mask;
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET_GPIO_OUTMSK mask=" + mask, SER_REQ);
             BytesSendRecv(enm.SET_GPIO_OUTMSK);
 
-            BytesSend[READING_TYPE_KILL][4] = (byte)val;
+            BytesSend[(int)enm.SET_GPIO_OUTVAL][4] = (byte)val;
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET_GPIO_OUTVAL val=" + val, SER_REQ);
             BytesSendRecv(enm.SET_GPIO_OUTVAL);
 
@@ -299,7 +299,7 @@ namespace MineZa
         {
             int _ret;
 
-            BytesSend[44][4] = (byte)mask;
+            BytesSend[(int)enm.SET_GPIO_INMSK][4] = (byte)mask;
             g_SETW_GPIO_IN_EXEC_result = -1;
 
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET_GPIO_INMSK mask=" + mask, SER_REQ);
@@ -492,12 +492,12 @@ namespace MineZa
             // TagFocus設定
             if (int_session == 3)
             {
-                BytesSend[1][4] = 16;      //TagFocus on
+                BytesSend[(int)enm.SET_IMPINJEXTENSIONS][4] = 16;      //TagFocus on
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET TagFocus on(S3) 0x10", SER_REQ);
             }
             else
             {
-                BytesSend[1][4] = 0;      //TagFocus off
+                BytesSend[(int)enm.SET_IMPINJEXTENSIONS][4] = 0;      //TagFocus off
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET TagFocus off(S0,1,2) 0x00", SER_REQ);
             }
             BytesSendRecv(enm.SET_IMPINJEXTENSIONS);
@@ -506,19 +506,19 @@ namespace MineZa
             if ((int_session > 0) && (inv_type == READING_TYPE_INV))
             {
                 if (g_LOG_INFO) Log_WriteLine("SetSessionPopulation() DYNAMIC session>0 and inv_type=INV");
-                BytesSend[2][4] = 1;    //dyn_alg
+                BytesSend[(int)enm.SET_CURRENTSINGULATION_1ALG][4] = 1;    //dyn_alg
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET DYNAMIC(dyn_alg) 0x01", SER_REQ);
                 BytesSendRecv(enm.SET_CURRENTSINGULATION_1ALG);
-                BytesSend[3][4] = 1;    //bank1
+                BytesSend[(int)enm.SET_CURRENTSINGULATION_2BANK][4] = 1;    //bank1
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET DYNAMIC(bank1) 0x01", SER_REQ);
                 BytesSendRecv(enm.SET_CURRENTSINGULATION_2BANK);
-                BytesSend[4][4] = (byte)decide_qvalue_from_population(int_population);
+                BytesSend[(int)enm.SET_CURRENTSINGULATION_3QVALUE][4] = (byte)decide_qvalue_from_population(int_population);
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET DYNAMIC(startq) " + decide_qvalue_from_population(int_population), SER_REQ);
                 BytesSendRecv(enm.SET_CURRENTSINGULATION_3QVALUE);
-                BytesSend[5][4] = 0;    //retry 0
+                BytesSend[(int)enm.SET_CURRENTSINGULATION_4RETRY][4] = 0;    //retry 0
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET DYNAMIC(retry:0) ", SER_REQ);
                 BytesSendRecv(enm.SET_CURRENTSINGULATION_4RETRY);
-                BytesSend[6][4] = 0;    //repeatuntilnotags off
+                BytesSend[(int)enm.SET_CURRENTSINGULATION_5TOGGLE][4] = 0;    //repeatuntilnotags off
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET DYNAMIC(toggle_target off)(S1,2,3) 0x00 (repeatUntilNoTags off)", SER_REQ);
                 BytesSendRecv(enm.SET_CURRENTSINGULATION_5TOGGLE);
             }
@@ -526,26 +526,26 @@ namespace MineZa
             else
             {
                 if (g_LOG_INFO) Log_WriteLine("SetSessionPopulation() FIX session=0 or inv_type!=INV");
-                BytesSend[2][4] = 0;    //fix_alg
+                BytesSend[(int)enm.SET_CURRENTSINGULATION_1ALG][4] = 0;    //fix_alg
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET FIX(fix_alg) 0x00", SER_REQ);
                 BytesSendRecv(enm.SET_CURRENTSINGULATION_1ALG);
-                BytesSend[3][4] = 0;    //bank0
+                BytesSend[(int)enm.SET_CURRENTSINGULATION_2BANK][4] = 0;    //bank0
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET FIX(bank0) 0x00", SER_REQ);
                 BytesSendRecv(enm.SET_CURRENTSINGULATION_2BANK);
-                BytesSend[4][4] = (byte)decide_qvalue_from_population(int_population);
+                BytesSend[(int)enm.SET_CURRENTSINGULATION_3QVALUE][4] = (byte)decide_qvalue_from_population(int_population);
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET FIX(startq) " + decide_qvalue_from_population(int_population), SER_REQ);
                 BytesSendRecv(enm.SET_CURRENTSINGULATION_3QVALUE);
-                BytesSend[5][4] = 1;    //retry 1
+                BytesSend[(int)enm.SET_CURRENTSINGULATION_4RETRY][4] = 1;    //retry 1
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET FIX(retry:1) ", SER_REQ);
                 BytesSendRecv(enm.SET_CURRENTSINGULATION_4RETRY);
                 if (int_session == 0)
                 {
-                    BytesSend[6][4] = 3;    //s0 toggletarget on,repeatuntilnotags on
+                    BytesSend[(int)enm.SET_CURRENTSINGULATION_5TOGGLE][4] = 3;    //s0 toggletarget on,repeatuntilnotags on
                     if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET FIX(toggle_target on)(S0) 0x03 (repeatUntilNoTags on)", SER_REQ);
                 }
                 else
                 {
-                    BytesSend[6][4] = 2;    //s1,2,3 toggletarget off,repeatuntilnotags on
+                    BytesSend[(int)enm.SET_CURRENTSINGULATION_5TOGGLE][4] = 2;    //s1,2,3 toggletarget off,repeatuntilnotags on
                     if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET FIX(toggle_target off)(S1,2,3) 0x02 (repeatUntilNoTags on)", SER_REQ);
                 }
                 BytesSendRecv(enm.SET_CURRENTSINGULATION_5TOGGLE);
@@ -570,8 +570,8 @@ namespace MineZa
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET filterstatus=0x00", SER_REQ);
             }
 
-            BytesSend[7][4] = (byte)_i;
-            BytesSend[7][5] = (byte)_j;
+            BytesSend[(int)enm.SET_QUERYTAGGROUP][4] = (byte)_i;
+            BytesSend[(int)enm.SET_QUERYTAGGROUP][5] = (byte)_j;
             BytesSendRecv(enm.SET_QUERYTAGGROUP);
 
             if (g_LOG_INFO) Log_WriteLine("SetSessionPopulation() success. session=" + int_session + " population=" + int_population + " inv_type=" + inv_type);
@@ -603,7 +603,7 @@ namespace MineZa
         private bool SetModeindex(int modeindex)
         {
             // modeindex設定
-            BytesSend[49][4] = (byte)modeindex;
+            BytesSend[(int)enm.SET_PROFILE_SELECTOR][4] = (byte)modeindex;
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET profile_selector id=" + modeindex, SER_REQ);
             BytesSendRecv(enm.SET_PROFILE_SELECTOR);
 
