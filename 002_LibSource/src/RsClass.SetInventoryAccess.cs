@@ -791,10 +791,10 @@ namespace MineZa
                 String strLockBits = BitConverter.ToString(strLockBytes);
 
                 // Access Lock設定
-                BytesSend[(int)enm.SET_ACCESS_LOCK][4 + 0] = (byte)(strLockBytes[0]);
-                BytesSend[(int)enm.SET_ACCESS_LOCK][4 + 1] = (byte)(strLockBytes[1]);
-                BytesSend[(int)enm.SET_ACCESS_LOCK][4 + 2] = (byte)(strLockBytes[2]);
-                BytesSend[(int)enm.SET_ACCESS_LOCK][4 + 3] = (byte)(strLockBytes[3]);
+                BytesSend[(int)enm.SET_ACCESS_LOCK][4 + 0] = strLockBytes[0];
+                BytesSend[(int)enm.SET_ACCESS_LOCK][4 + 1] = strLockBytes[1];
+                BytesSend[(int)enm.SET_ACCESS_LOCK][4 + 2] = strLockBytes[2];
+                BytesSend[(int)enm.SET_ACCESS_LOCK][4 + 3] = strLockBytes[3];
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET access lock =********(" + strLockBits + ")", SER_REQ);
                 BytesSendRecv(enm.SET_ACCESS_LOCK);
 
