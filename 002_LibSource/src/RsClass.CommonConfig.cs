@@ -627,17 +627,15 @@ namespace MineZa
                 {
                     if (g_model_type == "licensed")
                     {
-                        int _tmp_i = _i;
                         int _tmp_status;
                         if (_i <= 4) _tmp_status = 1; else _tmp_status = 0;
-                        if (SetChannelindex_sub(_tmp_i, _tmp_status) == false) return false;
+                        if (SetChannelindex_sub(_i, _tmp_status) == false) return false;
                     }
                     if (g_model_type == "registered")
                     {
-                        int _tmp_i = _i;
                         int _tmp_status;
                         if (_i <= 6) _tmp_status = 1; else _tmp_status = 0;
-                        if (SetChannelindex_sub(_tmp_i, _tmp_status) == false) return false;
+                        if (SetChannelindex_sub(_i, _tmp_status) == false) return false;
                     }
                     if (g_model_type == "specified")
                     {
