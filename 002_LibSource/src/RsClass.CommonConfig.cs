@@ -246,11 +246,11 @@ namespace MineZa
             {
                 if (g_OLD_6PORT_FLG == 1)
                 {
-                    Set_a7GPO(READING_TYPE_INV, 5);
+                    Set_a7GPO(13, 5);
                 }
                 else
                 {
-                    Set_a7GPO(READING_TYPE_INV, READING_TYPE_INV);
+                    Set_a7GPO(13, 13);
                 }
             }
             else
@@ -264,7 +264,7 @@ namespace MineZa
         {
             if (g_max_port_num == 6)
             {
-                BytesSend[(int)enm.SET_GPIO_CFG][4] = READING_TYPE_INV;
+                BytesSend[(int)enm.SET_GPIO_CFG][4] = 13;
             }
             else
             {
@@ -402,7 +402,7 @@ namespace MineZa
 
             // channelindex
             _int_channelindex = 0;
-            if (convert_para_value_str2int("channelindex", 0, READING_TYPE_INV, ref _int_channelindex, g_NowSetting.channelindex) == false)
+            if (convert_para_value_str2int("channelindex", 0, 13, ref _int_channelindex, g_NowSetting.channelindex) == false)
             {
                 return 1;
             }
@@ -588,7 +588,7 @@ namespace MineZa
             if (pop <= 1) _i = 0;
             else if (pop <= 2) _i = 1;
             else if (pop <= 6) _i = 2;
-            else if (pop <= MAX_NEWSETTING) _i = 3;
+            else if (pop <= 15) _i = 3;
             else if (pop <= 30) _i = 4;
             else if (pop <= 50) _i = 5;
             else if (pop <= 100) _i = 6;
@@ -623,7 +623,7 @@ namespace MineZa
             if (channelindex == 0)
             {
                 // channelindex=0 の場合は全Channel許可する
-                for (_i = 1; _i <= READING_TYPE_INV; _i++)
+                for (_i = 1; _i <= 13; _i++)
                 {
                     if (g_model_type == "licensed")
                     {
@@ -649,7 +649,7 @@ namespace MineZa
                 if (g_model_type == "registered") if (channelindex > 6) return false;
 
                 // specified channelindex and disable other ch
-                for (_i = 1; _i <= READING_TYPE_INV; _i++)
+                for (_i = 1; _i <= 13; _i++)
                 {
                     if (_i == channelindex)
                     {
