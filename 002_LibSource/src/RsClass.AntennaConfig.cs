@@ -393,7 +393,7 @@ namespace MineZa
 
             //----------------------------------------------------------------------- powerlevel
             int powerlevel_int = 0;
-            if (convert_para_value_str2int("powerlevel", 4 * 10, g_MAX_TagList, ref powerlevel_int, g_NowSetting.powerlevel[ant_id1to6-1]) == false) return 1;
+            if (convert_para_value_str2int("powerlevel", 4 * 10, 300, ref powerlevel_int, g_NowSetting.powerlevel[ant_id1to6-1]) == false) return 1;
             if (powerlevel_int < g_min_powerlevel || powerlevel_int > g_max_powerlevel)
             {
                 g_invalid_p_name = "powerlevel";
@@ -407,7 +407,7 @@ namespace MineZa
 
             //----------------------------------------------------------------------- dwelltime
             int dwelltime_int = 0;
-            if (convert_para_value_str2int("dwelltime", 10, g_MAX_TagList, ref dwelltime_int, g_NowSetting.dwelltime[ant_id1to6-1]) == false) return 1;
+            if (convert_para_value_str2int("dwelltime", 10, 300, ref dwelltime_int, g_NowSetting.dwelltime[ant_id1to6-1]) == false) return 1;
 
             if (antennastatus_int != g_NowSetting.antstat[ant_id1to6-1])
             {
