@@ -274,18 +274,18 @@ namespace MineZa
 
             return enabled_ant_num;
         }
-        private void Set_antenna_bank_gpio_status(int X)
+        private void Set_antenna_bank_gpio_status(int gpio_status)
         {
             if (g_max_port_num == 6) {          // RU2000Plus only
 
-                if (g_antenna_bank_gpio_status_cache == X)
+                if (g_antenna_bank_gpio_status_cache == gpio_status)
                 {
-                    if (g_LOG_INFO) Log_WriteLine("Set_antenna_bank_gpio_status() set=" + X + " Skip set because value is the same.");
-                    g_antenna_bank_gpio_status_cache = X;
+                    if (g_LOG_INFO) Log_WriteLine("Set_antenna_bank_gpio_status() set=" + gpio_status + " Skip set because value is the same.");
+                    g_antenna_bank_gpio_status_cache = gpio_status;
                     return;
                 }
 
-                if (X == 0)
+                if (gpio_status == 0)
                 {
                     if (g_OLD_6PORT_FLG == 1)
                     {
@@ -305,9 +305,9 @@ namespace MineZa
                         Set_a7GPO(8, 8);
                     }
                 }
-                if (g_LOG_INFO) Log_WriteLine("Set_antenna_bank_gpio_status() success. set=" + X);
+                if (g_LOG_INFO) Log_WriteLine("Set_antenna_bank_gpio_status() success. set=" + gpio_status);
             }
-            g_antenna_bank_gpio_status_cache = X;
+            g_antenna_bank_gpio_status_cache = gpio_status;
 
         }
         private int Get_antenna_bank_gpio_port()
