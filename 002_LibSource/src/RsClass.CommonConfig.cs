@@ -12,7 +12,7 @@ namespace MineZa
             lock (g_load_default_setting_lockObject)
             {
                 int _i;
-                int _j;
+                int _ant_id1to6;
                 int _k;
                 int _ret;
                 int _cnt;
@@ -62,7 +62,7 @@ namespace MineZa
                 for (_i = 0; _i < 6; _i++)
                 {
                     g_antstat_cache[_i] = -1;
-                    _j = _i + 1;
+                    _ant_id1to6 = _i + 1;
                     g_NewSeting_p_name[1] = "antennastatus";
                     g_NewSeting_p_value[1] = (int_recovery == 1) ? g_NowSetting.antstat[_i].ToString() : load_default_sub_array("antennastatus", _i + 1);
                     g_NowSetting.antstat[_i] = 0;
@@ -78,7 +78,7 @@ namespace MineZa
                     g_NowSetting.psavestatus[_i] = 0;
                     g_NowSetting.psavelastreadtime[_i] = 0;
                     g_NowSetting.psavereadcnt[_i] = 0;
-                    _ret = SetAntennastatusPowerlevelDwelltime(_j);
+                    _ret = SetAntennastatusPowerlevelDwelltime(_ant_id1to6);
                     if (_ret != 0) { return load_default_setting_NG(int_recovery); }
                     SetAntennastatusDisable(_i);
                 }
@@ -342,7 +342,7 @@ namespace MineZa
         {
             string _str;
             string _ret;
-            int _i;
+            int _stat;
 
             _ret = CheckIllegalParam();
             if (_ret != "")
@@ -351,12 +351,12 @@ namespace MineZa
                 return _str;
             }
 
-            _i = SetSessionPopulationChannelindex();
-            if (_i == 0)
+            _stat = SetSessionPopulationChannelindex();
+            if (_stat == 0)
             {
                 _str = make_json_data("response", "0", "message", "antenna_common_setconfig_success");
             }
-            else if (_i == 1)
+            else if (_stat == 1)
             {
                 _str = make_json_data("response", "0061", "message", "invalid_parameter_ERROR_in_" + g_invalid_p_name);
             }
@@ -486,8 +486,8 @@ namespace MineZa
 
         private bool SetSessionPopulation(int int_session, int int_population, int inv_type)
         {
-            int _i;
-            int _j;
+            int _query_session;
+            int _query_filter;
 
             // TagFocus設定
             if (int_session == 3)
@@ -552,26 +552,26 @@ namespace MineZa
             }
 
             // Query設定
-            _i = 0;
-            _j = 0;
-            if (int_session == 0) _i = 0x80;
-            if (int_session == 1) _i = 0xa0;
-            if (int_session == 2) _i = 0xc0;
-            if (int_session == 3) _i = 0xa0;
+            _query_session = 0;
+            _query_filter = 0;
+            if (int_session == 0) _query_session = 0x80;
+            if (int_session == 1) _query_session = 0xa0;
+            if (int_session == 2) _query_session = 0xc0;
+            if (int_session == 3) _query_session = 0xa0;
             if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET session=" + int_session + "(s0=0x80 s1=0xa0 s2=0xc0 s3=0xa0))", SER_REQ);
             if ((g_NowSetting.filterstatus[0] >= 1) || (g_NowSetting.filterstatus[1] >= 1) || (g_NowSetting.filterstatus[2] >= 1))
             {
-                _j = 0x01;
+                _query_filter = 0x01;
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET filterstatus=0x01", SER_REQ);
             }
             else
             {
-                _j = 0x00;
+                _query_filter = 0x00;
                 if (g_LOG_DEBUG) Log_WriteLine("----------------------------------------------- SET filterstatus=0x00", SER_REQ);
             }
 
-            BytesSend[(int)enm.SET_QUERYTAGGROUP][4] = (byte)_i;
-            BytesSend[(int)enm.SET_QUERYTAGGROUP][5] = (byte)_j;
+            BytesSend[(int)enm.SET_QUERYTAGGROUP][4] = (byte)_query_session;
+            BytesSend[(int)enm.SET_QUERYTAGGROUP][5] = (byte)_query_filter;
             BytesSendRecv(enm.SET_QUERYTAGGROUP);
 
             if (g_LOG_INFO) Log_WriteLine("SetSessionPopulation() success. session=" + int_session + " population=" + int_population + " inv_type=" + inv_type);
