@@ -945,7 +945,7 @@ namespace Example
             this.UserPanel_RadioStr.AutoSize = true;
             this.UserPanel_RadioStr.Font = new Font("メイリオ", 8F);
             this.UserPanel_RadioStr.ImeMode = ImeMode.NoControl;
-            this.UserPanel_RadioStr.Location = new Point(ARRAY_SIZE, 200);
+            this.UserPanel_RadioStr.Location = new Point(40, 200);
             this.UserPanel_RadioStr.Name = "UserPanel_RadioStr";
             this.UserPanel_RadioStr.Size = new Size(69, 21);
             this.UserPanel_RadioStr.TabIndex = 200;
@@ -958,7 +958,7 @@ namespace Example
             this.UserPanel_RadioHex.AutoSize = true;
             this.UserPanel_RadioHex.Font = new Font("メイリオ", 8F);
             this.UserPanel_RadioHex.ImeMode = ImeMode.NoControl;
-            this.UserPanel_RadioHex.Location = new Point(ARRAY_SIZE, 162);
+            this.UserPanel_RadioHex.Location = new Point(40, 162);
             this.UserPanel_RadioHex.Name = "UserPanel_RadioHex";
             this.UserPanel_RadioHex.Size = new Size(72, 21);
             this.UserPanel_RadioHex.TabIndex = 300;
@@ -1092,7 +1092,7 @@ namespace Example
             this.EpcPanel_CloseButton.ImeMode = ImeMode.NoControl;
             this.EpcPanel_CloseButton.Location = new Point(515, 10);
             this.EpcPanel_CloseButton.Name = "EpcPanel_CloseButton";
-            this.EpcPanel_CloseButton.Size = new Size(ARRAY_SIZE, 34);
+            this.EpcPanel_CloseButton.Size = new Size(40, 34);
             this.EpcPanel_CloseButton.TabIndex = 23;
             this.EpcPanel_CloseButton.Text = "×";
             this.EpcPanel_CloseButton.UseVisualStyleBackColor = true;
@@ -1220,7 +1220,7 @@ namespace Example
             this.ReadPanel_CloseButton.ImeMode = ImeMode.NoControl;
             this.ReadPanel_CloseButton.Location = new Point(515, 10);
             this.ReadPanel_CloseButton.Name = "ReadPanel_CloseButton";
-            this.ReadPanel_CloseButton.Size = new Size(ARRAY_SIZE, 34);
+            this.ReadPanel_CloseButton.Size = new Size(40, 34);
             this.ReadPanel_CloseButton.TabIndex = 23;
             this.ReadPanel_CloseButton.Text = "×";
             this.ReadPanel_CloseButton.UseVisualStyleBackColor = true;
@@ -1308,7 +1308,7 @@ namespace Example
             this.CmdPanel_Btn1.ImeMode = ImeMode.NoControl;
             this.CmdPanel_Btn1.Location = new Point(750, 10);
             this.CmdPanel_Btn1.Name = "CmdPanel_Btn1";
-            this.CmdPanel_Btn1.Size = new Size(ARRAY_SIZE, 34);
+            this.CmdPanel_Btn1.Size = new Size(40, 34);
             this.CmdPanel_Btn1.TabIndex = 23;
             this.CmdPanel_Btn1.Text = "set";
             this.CmdPanel_Btn1.UseVisualStyleBackColor = true;
@@ -1320,7 +1320,7 @@ namespace Example
             this.CmdPanel_Btn2.ImeMode = ImeMode.NoControl;
             this.CmdPanel_Btn2.Location = new Point(750, 60);
             this.CmdPanel_Btn2.Name = "CmdPanel_Btn2";
-            this.CmdPanel_Btn2.Size = new Size(ARRAY_SIZE, 34);
+            this.CmdPanel_Btn2.Size = new Size(40, 34);
             this.CmdPanel_Btn2.TabIndex = 23;
             this.CmdPanel_Btn2.Text = "set";
             this.CmdPanel_Btn2.UseVisualStyleBackColor = true;
@@ -1332,7 +1332,7 @@ namespace Example
             this.CmdPanel_Btn3.ImeMode = ImeMode.NoControl;
             this.CmdPanel_Btn3.Location = new Point(750, 110);
             this.CmdPanel_Btn3.Name = "CmdPanel_Btn3";
-            this.CmdPanel_Btn3.Size = new Size(ARRAY_SIZE, 34);
+            this.CmdPanel_Btn3.Size = new Size(40, 34);
             this.CmdPanel_Btn3.TabIndex = 23;
             this.CmdPanel_Btn3.Text = "set";
             this.CmdPanel_Btn3.UseVisualStyleBackColor = true;
@@ -1344,7 +1344,7 @@ namespace Example
             this.CmdPanel_Btn4.ImeMode = ImeMode.NoControl;
             this.CmdPanel_Btn4.Location = new Point(750, 160);
             this.CmdPanel_Btn4.Name = "CmdPanel_Btn4";
-            this.CmdPanel_Btn4.Size = new Size(ARRAY_SIZE, 34);
+            this.CmdPanel_Btn4.Size = new Size(40, 34);
             this.CmdPanel_Btn4.TabIndex = 23;
             this.CmdPanel_Btn4.Text = "set";
             this.CmdPanel_Btn4.UseVisualStyleBackColor = true;
@@ -1356,7 +1356,7 @@ namespace Example
             this.CmdPanel_Btn5.ImeMode = ImeMode.NoControl;
             this.CmdPanel_Btn5.Location = new Point(750, 210);
             this.CmdPanel_Btn5.Name = "CmdPanel_Btn5";
-            this.CmdPanel_Btn5.Size = new Size(ARRAY_SIZE, 34);
+            this.CmdPanel_Btn5.Size = new Size(40, 34);
             this.CmdPanel_Btn5.TabIndex = 23;
             this.CmdPanel_Btn5.Text = "set";
             this.CmdPanel_Btn5.UseVisualStyleBackColor = true;
@@ -1368,7 +1368,7 @@ namespace Example
             this.CmdPanel_Btn6.ImeMode = ImeMode.NoControl;
             this.CmdPanel_Btn6.Location = new Point(750, 260);
             this.CmdPanel_Btn6.Name = "CmdPanel_Btn6";
-            this.CmdPanel_Btn6.Size = new Size(ARRAY_SIZE, 34);
+            this.CmdPanel_Btn6.Size = new Size(40, 34);
             this.CmdPanel_Btn6.TabIndex = 23;
             this.CmdPanel_Btn6.Text = "set";
             this.CmdPanel_Btn6.UseVisualStyleBackColor = true;
@@ -1380,7 +1380,7 @@ namespace Example
             this.CmdPanel_Btn7.ImeMode = ImeMode.NoControl;
             this.CmdPanel_Btn7.Location = new Point(750, 310);
             this.CmdPanel_Btn7.Name = "CmdPanel_Btn7";
-            this.CmdPanel_Btn7.Size = new Size(ARRAY_SIZE, 34);
+            this.CmdPanel_Btn7.Size = new Size(40, 34);
             this.CmdPanel_Btn7.TabIndex = 23;
             this.CmdPanel_Btn7.Text = "set";
             this.CmdPanel_Btn7.UseVisualStyleBackColor = true;
@@ -1392,7 +1392,7 @@ namespace Example
             this.CmdPanel_Btn8.ImeMode = ImeMode.NoControl;
             this.CmdPanel_Btn8.Location = new Point(750, 360);
             this.CmdPanel_Btn8.Name = "CmdPanel_Btn8";
-            this.CmdPanel_Btn8.Size = new Size(ARRAY_SIZE, 34);
+            this.CmdPanel_Btn8.Size = new Size(40, 34);
             this.CmdPanel_Btn8.TabIndex = 23;
             this.CmdPanel_Btn8.Text = "set";
             this.CmdPanel_Btn8.UseVisualStyleBackColor = true;
@@ -1404,7 +1404,7 @@ namespace Example
             this.CmdPanel_Btn9.ImeMode = ImeMode.NoControl;
             this.CmdPanel_Btn9.Location = new Point(750, 410);
             this.CmdPanel_Btn9.Name = "CmdPanel_Btn9";
-            this.CmdPanel_Btn9.Size = new Size(ARRAY_SIZE, 34);
+            this.CmdPanel_Btn9.Size = new Size(40, 34);
             this.CmdPanel_Btn9.TabIndex = 23;
             this.CmdPanel_Btn9.Text = "set";
             this.CmdPanel_Btn9.UseVisualStyleBackColor = true;
@@ -1645,7 +1645,7 @@ namespace Example
             this.UserPanel_CloseButton.ImeMode = ImeMode.NoControl;
             this.UserPanel_CloseButton.Location = new Point(692, 10);
             this.UserPanel_CloseButton.Name = "UserPanel_CloseButton";
-            this.UserPanel_CloseButton.Size = new Size(ARRAY_SIZE, 34);
+            this.UserPanel_CloseButton.Size = new Size(40, 34);
             this.UserPanel_CloseButton.TabIndex = 123;
             this.UserPanel_CloseButton.Text = "×";
             this.UserPanel_CloseButton.UseVisualStyleBackColor = true;
@@ -2051,7 +2051,7 @@ namespace Example
             this.PassPanel_CloseButton.ImeMode = ImeMode.NoControl;
             this.PassPanel_CloseButton.Location = new Point(515, 10);
             this.PassPanel_CloseButton.Name = "PassPanel_CloseButton";
-            this.PassPanel_CloseButton.Size = new Size(ARRAY_SIZE, 34);
+            this.PassPanel_CloseButton.Size = new Size(40, 34);
             this.PassPanel_CloseButton.TabIndex = 23;
             this.PassPanel_CloseButton.Text = "×";
             this.PassPanel_CloseButton.UseVisualStyleBackColor = true;
@@ -2231,7 +2231,7 @@ namespace Example
             this.LockPanel_CloseButton.ImeMode = ImeMode.NoControl;
             this.LockPanel_CloseButton.Location = new Point(515, 10);
             this.LockPanel_CloseButton.Name = "LockPanel_CloseButton";
-            this.LockPanel_CloseButton.Size = new Size(ARRAY_SIZE, 34);
+            this.LockPanel_CloseButton.Size = new Size(40, 34);
             this.LockPanel_CloseButton.TabIndex = 23;
             this.LockPanel_CloseButton.Text = "×";
             this.LockPanel_CloseButton.UseVisualStyleBackColor = true;
@@ -2332,7 +2332,7 @@ namespace Example
             this.KillPanel_CloseButton.ImeMode = ImeMode.NoControl;
             this.KillPanel_CloseButton.Location = new Point(515, 10);
             this.KillPanel_CloseButton.Name = "KillPanel_CloseButton";
-            this.KillPanel_CloseButton.Size = new Size(ARRAY_SIZE, 34);
+            this.KillPanel_CloseButton.Size = new Size(40, 34);
             this.KillPanel_CloseButton.TabIndex = 23;
             this.KillPanel_CloseButton.Text = "×";
             this.KillPanel_CloseButton.UseVisualStyleBackColor = true;
@@ -2458,7 +2458,7 @@ namespace Example
             this.OthersPanel_CloseButton.ImeMode = ImeMode.NoControl;
             this.OthersPanel_CloseButton.Location = new Point(515, 10);
             this.OthersPanel_CloseButton.Name = "OthersPanel_CloseButton";
-            this.OthersPanel_CloseButton.Size = new Size(ARRAY_SIZE, 34);
+            this.OthersPanel_CloseButton.Size = new Size(40, 34);
             this.OthersPanel_CloseButton.TabIndex = 23;
             this.OthersPanel_CloseButton.Text = "×";
             this.OthersPanel_CloseButton.UseVisualStyleBackColor = true;
@@ -2470,7 +2470,7 @@ namespace Example
             this.DirPanel_CloseButton.ImeMode = ImeMode.NoControl;
             this.DirPanel_CloseButton.Location = new Point(1115, 10);
             this.DirPanel_CloseButton.Name = "DirPanel_CloseButton";
-            this.DirPanel_CloseButton.Size = new Size(ARRAY_SIZE, 34);
+            this.DirPanel_CloseButton.Size = new Size(40, 34);
             this.DirPanel_CloseButton.TabIndex = 23;
             this.DirPanel_CloseButton.Text = "×";
             this.DirPanel_CloseButton.UseVisualStyleBackColor = true;
@@ -2483,7 +2483,7 @@ namespace Example
             this.CsvPanel_CloseButton.ImeMode = ImeMode.NoControl;
             this.CsvPanel_CloseButton.Location = new Point(545, 10);
             this.CsvPanel_CloseButton.Name = "CsvPanel_CloseButton";
-            this.CsvPanel_CloseButton.Size = new Size(ARRAY_SIZE, 34);
+            this.CsvPanel_CloseButton.Size = new Size(40, 34);
             this.CsvPanel_CloseButton.TabIndex = 23;
             this.CsvPanel_CloseButton.Text = "×";
             this.CsvPanel_CloseButton.UseVisualStyleBackColor = true;
@@ -2730,7 +2730,7 @@ namespace Example
             this.SerialPanel_CloseButton.ImeMode = ImeMode.NoControl;
             this.SerialPanel_CloseButton.Location = new Point(357, 16);
             this.SerialPanel_CloseButton.Name = "SerialPanel_CloseButton";
-            this.SerialPanel_CloseButton.Size = new Size(ARRAY_SIZE, 34);
+            this.SerialPanel_CloseButton.Size = new Size(40, 34);
             this.SerialPanel_CloseButton.TabIndex = 124;
             this.SerialPanel_CloseButton.Text = "×";
             this.SerialPanel_CloseButton.UseVisualStyleBackColor = true;
