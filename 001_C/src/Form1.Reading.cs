@@ -924,12 +924,12 @@ namespace Example
 
             int last_setGpoBulk_pattern = 0;
 
-            int max = -1;
-            int af_am = -1;
-            int aa = -1;
-            int paf = -1;
-            int pa = -1;
-            int gpa = -1;
+            int gpi1 = -1;
+            int gpi2 = -1;
+            int gpi3 = -1;
+            int gpi4 = -1;
+            int gpi5 = -1;
+            int gpi6 = -1;
             string gpio_box = "";
             string gpio_box2 = "";
             bool gate_gpo_flg = false;
@@ -1016,16 +1016,16 @@ namespace Example
                         ) {
 
                         if (getGpiBulk(
-                                            ref max, ref af_am, ref aa, ref paf, ref pa, ref gpa)) {
+                                            ref gpi1, ref gpi2, ref gpi3, ref gpi4, ref gpi5, ref gpi6)) {
 
 
                             string s = "";
-                            if (max == 0 || max == 1) s += (max == 1) ? "1:■  " : "1:□  ";
-                            if (af_am == 0 || af_am == 1) s += (af_am == 1) ? "2:■  " : "2:□  ";
-                            if (aa == 0 || aa == 1) s += (aa == 1) ? "3:■  " : "3:□  ";
-                            if (paf == 0 || paf == 1) s += (paf == 1) ? "4:■  " : "4:□  ";
-                            if (pa == 0 || pa == 1) s += (pa == 1) ? "5:■  " : "5:□  ";
-                            if (gpa == 0 || gpa == 1) s += (gpa == 1) ? "6:■  " : "6:□  ";
+                            if (gpi1 == 0 || gpi1 == 1) s += (gpi1 == 1) ? "1:■  " : "1:□  ";
+                            if (gpi2 == 0 || gpi2 == 1) s += (gpi2 == 1) ? "2:■  " : "2:□  ";
+                            if (gpi3 == 0 || gpi3 == 1) s += (gpi3 == 1) ? "3:■  " : "3:□  ";
+                            if (gpi4 == 0 || gpi4 == 1) s += (gpi4 == 1) ? "4:■  " : "4:□  ";
+                            if (gpi5 == 0 || gpi5 == 1) s += (gpi5 == 1) ? "5:■  " : "5:□  ";
+                            if (gpi6 == 0 || gpi6 == 1) s += (gpi6 == 1) ? "6:■  " : "6:□  ";
                             gpio_box = s;
                         }
                         else {
@@ -1035,7 +1035,7 @@ namespace Example
                         if (gpio_box2 != gpio_box) {
                             Log_WriteLine("GpioThread() changed gpio_box=" + gpio_box);
                             if (g_gpio_polling == 2) {
-                                if (setGpoBulk(max, af_am, aa, paf, pa, gpa) == false) {
+                                if (setGpoBulk(gpi1, gpi2, gpi3, gpi4, gpi5, gpi6) == false) {
                                     System.Threading.Thread.Sleep(2000);
                                 }
                             }
