@@ -184,14 +184,14 @@ namespace Example
         private void AccessExecThread_contextMenu4_write()
         {
             string text = "";
-            bool read_success = false;
+            bool write_ret = false;
             int cnt = 0;
             int error_cnt = 0;
             int success_cnt = 0;
 
             while (g_ReadPanel_Visible_flg)
             {
-                if (read_success)
+                if (write_ret)
                 {
                     // 継続オプションオフならば終了
                     if (g_ReadPanel_Continue_flg == false)
@@ -200,7 +200,7 @@ namespace Example
 
                 cnt++;
 
-                read_success = memory_write(
+                write_ret = memory_write(
                     3,
                     0,
                     g_contextMenu4_write_DATA,
@@ -208,7 +208,7 @@ namespace Example
                     g_contextMenu4_read_EPC
                 );
 
-                if(read_success)
+                if(write_ret)
                     success_cnt++;
                 else if (text != "NO_RESPONSE")
                     error_cnt++;
