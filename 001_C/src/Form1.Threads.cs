@@ -1218,12 +1218,12 @@ namespace Example
 
         private void SetPanel_btnFilter_Click_sub()
         {
-            string filter_foldername2;
+            string filter_string;
 
             lock (g_lockObject)
             {
-                filter_foldername2 = SetPanel_textFilter.Text;
-                if(check_epc_filter_string(filter_foldername2))
+                filter_string = SetPanel_textFilter.Text;
+                if(check_epc_filter_string(filter_string))
                 {
                     SetPanel_textFilter.Text = add_haifun_to_hex_string(g_epc_filter_string);
 
