@@ -113,13 +113,13 @@ namespace Example
         {
             if (!g_UseLlrp_flg) {
                 Log_WriteLine("startKill_1time()... for inventory");
-                int i = http_get("/reader/access/kill/047start_1time");
-                if (i == 0) {
+                int response_code = http_get("/reader/access/kill/047start_1time");
+                if (response_code == 0) {
                     Log_WriteLine("SUCCESS: startKill_1time()");
                     return true;
                 }
                 else {
-                    Log_WriteLine("ERROR: startKill_1time() response_code=" + i);
+                    Log_WriteLine("ERROR: startKill_1time() response_code=" + response_code);
                     return false;
                 }
             }
