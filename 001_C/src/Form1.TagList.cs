@@ -159,7 +159,7 @@ namespace Example
             OthersPanel_btnBpsChange.Enabled = true;
         }
 
-        private int find_dot(string str)
+        private int count_dot(string str)
         {
             int num = 0;
             foreach (char c in str) {
@@ -202,9 +202,9 @@ namespace Example
                                 int parami = g_Z_param; //(予備)パラメータⅩ
                                 int paramj = g_Z_param; //(予備)パラメータｘ
                                 string text11w = taglist[ii].ArrayText.Substring(ARRAY_SIZE - parami, parami);
-                                int zeroCnt11w = parami - find_dot(text11w);
+                                int zeroCnt11w = parami - count_dot(text11w);
                                 string text11x = taglist[ii + 1].ArrayText.Substring(ARRAY_SIZE - paramj, paramj);
-                                int zeroCnt11x = paramj - find_dot(text11x);
+                                int zeroCnt11x = paramj - count_dot(text11x);
                                 if (zeroCnt11w == 0 && zeroCnt11x == 0) {//各アルゴリズムでTRUE。
                                     if (g_X_param > 0)
                                         taglist[ii].Status = 12; //入退にパラメータＸが1以上なら
@@ -217,9 +217,9 @@ namespace Example
                             case 12:
                                 int paramx = g_X_param; //パラメータｘ
                                 string text12x = taglist[ii].ArrayText.Substring(ARRAY_SIZE - paramx, paramx);
-                                int zeroCnt12x = paramx - find_dot(text12x);
+                                int zeroCnt12x = paramx - count_dot(text12x);
                                 string text12s = taglist[ii + 1].ArrayText.Substring(ARRAY_SIZE - paramx, paramx);
-                                int zeroCnt12s = paramx - find_dot(text12s);
+                                int zeroCnt12s = paramx - count_dot(text12s);
                                 if (zeroCnt12x >= g_S_param && zeroCnt12s == 0) {//入室消失カウンタ<st11st12>の値がパラメータｓの値以上ならTRUE
                                     taglist[ii].Status = 11;                     //各アルゴリズムでTRUE。必ず退室(入室可)へ
                                 }
@@ -229,9 +229,9 @@ namespace Example
                             case 11:
                                 int paramy = g_Y_param; //パラメータｙ
                                 string text11y = taglist[ii].ArrayText.Substring(ARRAY_SIZE - paramy, paramy);
-                                int zeroCnt11y = paramy - find_dot(text11y);
+                                int zeroCnt11y = paramy - count_dot(text11y);
                                 string text11t = taglist[ii + 1].ArrayText.Substring(ARRAY_SIZE - paramy, paramy);
-                                int zeroCnt11t = paramy - find_dot(text11t);
+                                int zeroCnt11t = paramy - count_dot(text11t);
                                 if (zeroCnt11y == 0 && zeroCnt11t >= g_T_param) { //各アルゴリズムでTRUE。
                                     if (g_in_wav != null) {
                                         g_in_wav.Play();
@@ -255,9 +255,9 @@ namespace Example
                                 int paramz = g_Z_param; //(予備)パラメータＺ
                                 int paramw = g_Z_param; //(予備)パラメータｗ
                                 string text23z = taglist[ii].ArrayText.Substring(ARRAY_SIZE - paramz, paramz);
-                                int zeroCnt23z = paramz - find_dot(text23z);
+                                int zeroCnt23z = paramz - count_dot(text23z);
                                 string text23w = taglist[ii + 1].ArrayText.Substring(ARRAY_SIZE - paramw, paramw);
-                                int zeroCnt23w = paramw - find_dot(text23w);
+                                int zeroCnt23w = paramw - count_dot(text23w);
                                 if (zeroCnt23z == 0 && zeroCnt23w == 0) {//各アルゴリズムでTRUE。
                                     if (g_X_param > 0)
                                         taglist[ii].Status = 22; //入退にパラメータＸが1以上なら
@@ -270,9 +270,9 @@ namespace Example
                             case 22:
                                 int paramx2 = g_X_param; //パラメータｘ
                                 string text22x = taglist[ii].ArrayText.Substring(ARRAY_SIZE - paramx2, paramx2);
-                                int zeroCnt22x = paramx2 - find_dot(text22x);
+                                int zeroCnt22x = paramx2 - count_dot(text22x);
                                 string text22s = taglist[ii + 1].ArrayText.Substring(ARRAY_SIZE - paramx2, paramx2);
-                                int zeroCnt22s = paramx2 - find_dot(text22s);
+                                int zeroCnt22s = paramx2 - count_dot(text22s);
                                 if (zeroCnt22x == 0 && zeroCnt22s >= g_S_param) { //入室消失カウンタ<st21st22>の値がパラメータｓの値以上ならTRUE
                                     taglist[ii].Status = 21; //各アルゴリズムでTRUE。必ず入室(退室可)へ
                                 }
@@ -282,9 +282,9 @@ namespace Example
                             case 21:
                                 int paramy2 = g_Y_param; //パラメータｙ
                                 string text21y = taglist[ii].ArrayText.Substring(ARRAY_SIZE - paramy2, paramy2);
-                                int zeroCnt21y = paramy2 - find_dot(text21y);
+                                int zeroCnt21y = paramy2 - count_dot(text21y);
                                 string text21t = taglist[ii + 1].ArrayText.Substring(ARRAY_SIZE - paramy2, paramy2);
-                                int zeroCnt21t = paramy2 - find_dot(text21t);
+                                int zeroCnt21t = paramy2 - count_dot(text21t);
                                 if (zeroCnt21y >= g_T_param && zeroCnt21t == 0) { //各アルゴリズムでTRUE。
                                     if (g_out_wav != null) {
                                         g_out_wav.Play();
