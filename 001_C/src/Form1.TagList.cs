@@ -195,7 +195,7 @@ namespace Example
                     if (g_read_mode_0inv_1mem == 3) {
                         if ((i % 2) == 1) { //奇数行
                             int ii = i - 1;
-                            int st11st = taglist[ii].Status;
+                            int prevStatus = taglist[ii].Status;
                             switch (taglist[ii].Status) {
 #region "        case 13(退室(新規))："
                             case 13:
@@ -304,7 +304,7 @@ namespace Example
                                 break;
 #endregion
                             }
-                            if (st11st == taglist[ii].Status) {
+                            if (prevStatus == taglist[ii].Status) {
                                 taglist[ii].StatusKeepCnt += 1;
                             }
                             else {
