@@ -24,7 +24,7 @@ namespace Example
 			// 使用可能なGPIポート数が変わると、アンテナポート数も変わる
 			// メモリに展開している変数とConfigファイルも同期させる     g_trigger == ini["INVENTORY","trigger"]
 
-			int max_antenna = 0;
+			int max_gpi = 0;
 			if (g_UseLlrp_flg) {
 				// LLRPでは使用可能GPIポートは0のまま
 			}
@@ -32,23 +32,23 @@ namespace Example
 				// RS.HTTP
 				if (g_UseSerial_flg) {
 					// シリアル
-					if (g_max_port_num==6) max_antenna = 1;
-					else max_antenna = 2;
+					if (g_max_port_num==6) max_gpi = 1;
+					else max_gpi = 2;
 				} else {
 					// ネットワーク
-					max_antenna = 6;
+					max_gpi = 6;
 				}
 			}
 
-			if (g_max_gpi_port_num!=max_antenna) {
-				Log_WriteLine("change_trigger() g_trigger=" + g_trigger + " max_gpi=" + max_antenna + " BAK=" + g_max_gpi_port_num);
-				g_max_gpi_port_num = max_antenna;
+			if (g_max_gpi_port_num!=max_gpi) {
+				Log_WriteLine("change_trigger() g_trigger=" + g_trigger + " max_gpi=" + max_gpi + " BAK=" + g_max_gpi_port_num);
+				g_max_gpi_port_num = max_gpi;
 
 				// トリガをクリアする
 				cmb_Trigger.Items.Clear();
 				cmb_Trigger.Items.Add("開始:手動（終了:手動）");
 
-				for(int i=1; i<=max_antenna; i++) {
+				for(int i=1; i<=max_gpi; i++) {
 					cmb_Trigger.Items.Add("開始:GPI" + i + " Low （終了:GPI"+i+" High）");
 					cmb_Trigger.Items.Add("開始:GPI" + i + " High（終了:GPI"+i+" Low）");
 					cmb_Trigger.Items.Add("開始:GPI" + i + " Low （終了:トリガなし）");
