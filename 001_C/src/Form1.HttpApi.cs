@@ -692,12 +692,12 @@ namespace Example
 					for(int i=1; i<=g_lastgeListCnt; i++) {
 						string str_i = "x" + string.Format("{0:D3}" , i);		// %03d
 						string new_epc = json_get(http_result , str_i+"Epc" , ref re_search_start);	Log_WriteLine("str_i="+str_i + " Epc="+new_epc);
-						string _tmp = json_get(http_result , str_i+"Rssi" , ref re_search_start);		if (_tmp == "") _tmp = "0";
-						int new_rssi=0;		int.TryParse(_tmp , out new_rssi);
-						string _tmp2 = json_get(http_result , str_i+"AntId" , ref re_search_start);		if (_tmp2 == "") _tmp2 = "0";
-						int new_anntena_port=0;		int.TryParse(_tmp2 , out new_anntena_port);
-						string _tmp3 = json_get(http_result , str_i+"ChanId" , ref re_search_start);	if (_tmp3 == "") _tmp3 = "0";
-						int new_frequency_channel=0;	int.TryParse(_tmp3 , out new_frequency_channel);
+						string str_rssi = json_get(http_result , str_i+"Rssi" , ref re_search_start);		if (str_rssi == "") str_rssi = "0";
+						int new_rssi=0;		int.TryParse(str_rssi , out new_rssi);
+						string str_ant_id = json_get(http_result , str_i+"AntId" , ref re_search_start);		if (str_ant_id == "") str_ant_id = "0";
+						int new_anntena_port=0;		int.TryParse(str_ant_id , out new_anntena_port);
+						string str_chan_id = json_get(http_result , str_i+"ChanId" , ref re_search_start);	if (str_chan_id == "") str_chan_id = "0";
+						int new_frequency_channel=0;	int.TryParse(str_chan_id , out new_frequency_channel);
 
 						// 2019/06/21 SENSOR_TAG成功フラグ
 						bool access_success=false;
