@@ -566,9 +566,9 @@ namespace Example
 			object oHttpRequest = null;
 			
 			//		1スレッドのみの動作とするためにロック
-			bool lockckTaken = false;
+			bool lockTaken = false;
 			try {
-				Monitor.Enter(oHttpRequest = g_http_get_lockObject, ref lockckTaken);
+				Monitor.Enter(oHttpRequest = g_http_get_lockObject, ref lockTaken);
 
 				int response_code=9999;	// 9999 = 想定外の response
 
@@ -695,7 +695,7 @@ namespace Example
 						string str_rssi = json_get(http_result , str_i+"Rssi" , ref re_search_start);		if (str_rssi == "") str_rssi = "0";
 						int new_rssi=0;		int.TryParse(str_rssi , out new_rssi);
 						string str_ant_id = json_get(http_result , str_i+"AntId" , ref re_search_start);		if (str_ant_id == "") str_ant_id = "0";
-						int new_anntena_port=0;		int.TryParse(str_ant_id , out new_anntena_port);
+						int new_antenna_port=0;		int.TryParse(str_ant_id , out new_antenna_port);
 						string str_chan_id = json_get(http_result , str_i+"ChanId" , ref re_search_start);	if (str_chan_id == "") str_chan_id = "0";
 						int new_frequency_channel=0;	int.TryParse(str_chan_id , out new_frequency_channel);
 
@@ -810,7 +810,7 @@ namespace Example
 						//
 						// ---------------------------------------------------------
 
-						Csv_WriteLine(new_epc, new_anntena_port);
+						Csv_WriteLine(new_epc, new_antenna_port);
 
 						// ---------------------------------------------------------
 						//
@@ -819,7 +819,7 @@ namespace Example
 						// ---------------------------------------------------------
 
 						// tagdata_listに追加する。探索する。
-						if (g_readstatus == 1) update_taglist_from_getlist(new_epc, new_rssi , 0 , new_anntena_port , new_frequency_channel , AccessData , g_Access_0r1e2t3u4i);
+						if (g_readstatus == 1) update_taglist_from_getlist(new_epc, new_rssi , 0 , new_antenna_port , new_frequency_channel , AccessData , g_Access_0r1e2t3u4i);
 
 					} // for(int i=1; i<=g_lastgeListCnt; i++)
 				}
@@ -828,7 +828,7 @@ namespace Example
 
 			}finally{
 				//例外が発生してもスレッドが抜けるときに呼ばれる処理
-				if (lockckTaken) Monitor.Exit(oHttpRequest);
+				if (lockTaken) Monitor.Exit(oHttpRequest);
 			}
 		}
 
