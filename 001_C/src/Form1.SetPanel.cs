@@ -229,24 +229,24 @@ namespace Example
             try
             {
 
-                var atl = File.ReadAllText(p_section + ".ini");
-                var zz = atl.Split('\n');
-                String vv = "";
-                for (var i = 0; i < zz.Length; i++)
+                var all_text = File.ReadAllText(p_section + ".ini");
+                var lines = all_text.Split('\n');
+                String value_str = "";
+                for (var i = 0; i < lines.Length; i++)
                 {
-                    if (zz[i].StartsWith(p_key + "="))
+                    if (lines[i].StartsWith(p_key + "="))
                     {
-                        vv = zz[i].Substring((p_key + "=").Length);
+                        value_str = lines[i].Substring((p_key + "=").Length);
                         break;
                     }
                 }
 
-                if (vv != "")
+                if (value_str != "")
                 {
-                    var value = Int32.Parse(vv);
+                    var value = Int32.Parse(value_str);
                     if (value < p_min || p_max < value)
                     {
-                        Log_WriteLine("★★★ ERROR: read_ini_int() " + p_key + "'s value is out of range: " + vv);
+                        Log_WriteLine("★★★ ERROR: read_ini_int() " + p_key + "'s value is out of range: " + value_str);
                         return p_default;
                     }
                     Log_WriteLine("read_ini_int() success. " + p_section + " " + p_key + "=" + value);
@@ -267,23 +267,23 @@ namespace Example
         {
             try
             {
-                string atl = "";
+                string all_text = "";
                 if (File.Exists((p_section + ".ini")))
                 {
-                    atl = File.ReadAllText(p_section + ".ini", System.Text.Encoding.UTF8);
+                    all_text = File.ReadAllText(p_section + ".ini", System.Text.Encoding.UTF8);
                 }
-                var zz = atl.Split('\n');
+                var lines = all_text.Split('\n');
                 var already = false;
 
-                for (var i = 0; i < zz.Length; i++)
+                for (var i = 0; i < lines.Length; i++)
                 {
-                    if (zz[i].StartsWith(p_key + "="))
+                    if (lines[i].StartsWith(p_key + "="))
                     {
-                        zz[i] = p_key + "=" + p_value;
+                        lines[i] = p_key + "=" + p_value;
                         already = true;
                     }
                 }
-                var new_all = string.Join("\n", zz);
+                var new_all = string.Join("\n", lines);
                 if (already == false)   // まだ p_key がなかった。
                 {
                     if (new_all == "")
