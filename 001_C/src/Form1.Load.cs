@@ -141,8 +141,7 @@ namespace Example
 			g_no_delete_csv_file = read_ini("OTHERS", "no_delete_csv_file", 0, 1, 0);
 
 			//csv file path
-			String sPath2 = System.AppDomain.CurrentDomain.BaseDirectory;
-			String csvFileName = sPath2 + Path.GetFileNameWithoutExtension(exeName) + ".csv";
+			String csvFileName = System.AppDomain.CurrentDomain.BaseDirectory + Path.GetFileNameWithoutExtension(exeName) + ".csv";
 			StreamWriter cswr = new StreamWriter(csvFileName, g_no_delete_csv_file == 1 ? true : false, Encoding.GetEncoding("shift_jis"));
 			cswr.AutoFlush = true;
 			g_stream_csv_sync = TextWriter.Synchronized(cswr);
