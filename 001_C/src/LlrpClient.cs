@@ -291,7 +291,7 @@ namespace Example
                 PARAM_C1G2InventoryCommand c1g2 = new PARAM_C1G2InventoryCommand();
                 c1g2.C1G2RFControl = new PARAM_C1G2RFControl();
                 c1g2.C1G2RFControl.ModeIndex = (UInt16) modeindex;
-                c1g2.C1G2RFControl.Tari = (UInt16)0;
+                c1g2.C1G2RFControl.Tari = 0;
 
                 c1g2.C1G2SingulationControl = new PARAM_C1G2SingulationControl();
                 c1g2.C1G2SingulationControl.Session = new TwoBits( (UInt16) session);
@@ -918,7 +918,7 @@ namespace Example
                 add_AccessSpec.MSG_ID = MSG_ID++;
                 add_AccessSpec.AccessSpec = new PARAM_AccessSpec();
                 add_AccessSpec.AccessSpec.AccessSpecID = ACCESSSPECID;	// ユニークなIDで、16bit以下のint32値
-                add_AccessSpec.AccessSpec.AntennaID = (UInt16)0;
+                add_AccessSpec.AccessSpec.AntennaID = 0;
                 add_AccessSpec.AccessSpec.ProtocolID = ENUM_AirProtocols.EPCGlobalClass1Gen2;
                 add_AccessSpec.AccessSpec.CurrentState = ENUM_AccessSpecState.Disabled;
                 if (Form1.G_TESTID == "205x") {
@@ -954,7 +954,7 @@ namespace Example
                     case 2:	// Read
                         add_AccessSpec.AccessSpec.AccessCommand.AccessCommandOpSpec = new UNION_AccessCommandOpSpec();
                         PARAM_C1G2Read c1g2Read = new PARAM_C1G2Read();
-                        c1g2Read.AccessPassword = (UInt32)access_or_kill_pass;
+                        c1g2Read.AccessPassword = access_or_kill_pass;
                         c1g2Read.MB = new TwoBits((UInt16)MBank);
                         c1g2Read.WordPointer = (UInt16)startWord_or_Priv;
                         c1g2Read.WordCount = (UInt16)rwWord;
@@ -964,7 +964,7 @@ namespace Example
                     case 3:	// Write
                         add_AccessSpec.AccessSpec.AccessCommand.AccessCommandOpSpec = new UNION_AccessCommandOpSpec();
                         PARAM_C1G2Write c1g2Write = new PARAM_C1G2Write();
-                        c1g2Write.AccessPassword = (UInt32)access_or_kill_pass;
+                        c1g2Write.AccessPassword = access_or_kill_pass;
                         c1g2Write.MB = new TwoBits((UInt16)MBank);
                         c1g2Write.WordPointer = (UInt16)startWord_or_Priv;
                         c1g2Write.WriteData = UInt16Array.FromHexString( writeWord );
