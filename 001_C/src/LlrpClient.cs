@@ -1275,11 +1275,11 @@ namespace Example
                 Log_WriteLine("addHaifun2HexString() Length NG=" + before_str.Length );
                 return before_str;
             }
-            for (int was=0;was<before_str.Length / 4; was++ ) {
+            for (int i=0;i<before_str.Length / 4; i++ ) {
                 if (after_str == "") {
-                    after_str += before_str.Substring(was * 4, 4);
+                    after_str += before_str.Substring(i * 4, 4);
                 } else {
-                    after_str = after_str + "-" + before_str.Substring(was * 4, 4);
+                    after_str = after_str + "-" + before_str.Substring(i * 4, 4);
                 }
 
             }
