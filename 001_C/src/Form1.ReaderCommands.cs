@@ -328,16 +328,16 @@ namespace Example	//HTTP API サンプルプログラム
             Log_WriteLine("ERROR: setAntennaIndividual_onlyEnabled()");
             return false;
         }
-        private bool setAntennaIndividual(int i)
+        private bool setAntennaIndividual(int ant)
         {
-            Log_WriteLine("setAntennaIndividual()... ant=" + i);
+            Log_WriteLine("setAntennaIndividual()... ant=" + ant);
             int ant_use = 0;
-            if (i == 1) ant_use = g_ant1_use;
-            if (i == 2) ant_use = g_ant2_use;
-            if (i == 3) ant_use = g_ant3_use;
-            if (i == 4) ant_use = g_ant4_use;
-            if (i == 5) ant_use = g_ant5_use;
-            if (i == 6) ant_use = g_ant6_use;
+            if (ant == 1) ant_use = g_ant1_use;
+            if (ant == 2) ant_use = g_ant2_use;
+            if (ant == 3) ant_use = g_ant3_use;
+            if (ant == 4) ant_use = g_ant4_use;
+            if (ant == 5) ant_use = g_ant5_use;
+            if (ant == 6) ant_use = g_ant6_use;
 
             if (!g_UseLlrp_flg)
             {
@@ -345,28 +345,28 @@ namespace Example	//HTTP API サンプルプログラム
                 {
                     if (g_dwelltime_separate_flg == 0)
                     {
-                        if (http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime + "&sensibility=" + g_filter_rssi) != 0)
+                        if (http_get("/reader/antenna/" + ant + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime + "&sensibility=" + g_filter_rssi) != 0)
                             goto ERROR_END;
                     }
                     else
                     {
-                        if (i == 1)
-                            if (http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime1 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
-                        if (i == 2)
-                            if (http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime2 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
-                        if (i == 3)
-                            if (http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime3 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
-                        if (i == 4)
-                            if (http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime4 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
-                        if (i == 5)
-                            if (http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime5 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
-                        if (i == 6)
-                            if (http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime6 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
+                        if (ant == 1)
+                            if (http_get("/reader/antenna/" + ant + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime1 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
+                        if (ant == 2)
+                            if (http_get("/reader/antenna/" + ant + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime2 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
+                        if (ant == 3)
+                            if (http_get("/reader/antenna/" + ant + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime3 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
+                        if (ant == 4)
+                            if (http_get("/reader/antenna/" + ant + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime4 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
+                        if (ant == 5)
+                            if (http_get("/reader/antenna/" + ant + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime5 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
+                        if (ant == 6)
+                            if (http_get("/reader/antenna/" + ant + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&dwelltime=" + g_dwelltime6 + "&sensibility=" + g_filter_rssi) != 0) goto ERROR_END;
                     }
                 }
                 else
                 {
-                    if (http_get("/reader/antenna/" + i + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&sensibility=" + g_filter_rssi) != 0)
+                    if (http_get("/reader/antenna/" + ant + "/008setconfig?antennastatus=" + ant_use + "&powerlevel=" + g_level_tenth_dbm + "&sensibility=" + g_filter_rssi) != 0)
                         goto ERROR_END;
                 }
             }
@@ -374,7 +374,7 @@ namespace Example	//HTTP API サンプルプログラム
             {
                 if (ant_use == 1)
                 {
-                    if (!LlrpClient.setReaderConfigIndividual(i, g_channel_index, g_level_tenth_dbm))
+                    if (!LlrpClient.setReaderConfigIndividual(ant, g_channel_index, g_level_tenth_dbm))
                         goto ERROR_END;
                 }
             }
