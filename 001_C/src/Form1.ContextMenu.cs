@@ -166,17 +166,17 @@ namespace Example {
     private void make_clickboardText(int i) {   // このメソッドにはListViewの操作させたくない
       if (g_read_mode_0inv_1mem == 1) {         // ユーザメモリリードモード
         if (g_clipboardText == "") g_clipboardText = "No\tEPC\tﾘｰﾄﾞ数\tRSSI\tﾕｰｻﾞﾒﾓﾘ(文字列)\tﾕｰｻﾞﾒﾓﾘ(16進数)\tTID(ベンダ情報)\tTID(16進数)\tｱｸｾｽﾊﾟｽﾜｰﾄﾞ\tｷﾙﾊﾟｽﾜｰﾄﾞ\tEPC(ﾍｯﾀﾞ付)\r\n";
-        int tid = get_taglistID(i);
-        if (tid >= 0) {
+        int taglistID = get_taglistID(i);
+        if (taglistID >= 0) {
           g_clipboardText = g_clipboardText
             + listView1.Items[i].SubItems[ 0].Text + "\t"   // No
             + listView1.Items[i].SubItems[ 1].Text + "\t"   // EPC
             + listView1.Items[i].SubItems[ 2].Text + "\t"   // リード数
             + listView1.Items[i].SubItems[ 4].Text + "\t"   // RSSI
-            + convertHexString2String(taglist[tid].UserMemory)       + "\t"   // ユーザメモリ(文字列)
-            + addHaifun2HexString(taglist[tid].UserMemory)            + "\t"   // ユーザメモリ(16進文字列)
-            + getVendorID(taglist[tid].TID) + "\t"          // VendorID
-            + addHaifun2HexString(taglist[tid].TID)         + "\t"          // TID
+            + convertHexString2String(taglist[taglistID].UserMemory)       + "\t"   // ユーザメモリ(文字列)
+            + addHaifun2HexString(taglist[taglistID].UserMemory)            + "\t"   // ユーザメモリ(16進文字列)
+            + getVendorID(taglist[taglistID].TID) + "\t"          // VendorID
+            + addHaifun2HexString(taglist[taglistID].TID)         + "\t"          // TID
             + listView1.Items[i].SubItems[10].Text + "\t"   // AP
             + listView1.Items[i].SubItems[11].Text + "\t"   // KP
             + listView1.Items[i].SubItems[12].Text + "\r\n";// EPC+Header
@@ -190,8 +190,8 @@ namespace Example {
             g_clipboardText = g_clipboardText + g_MarginTest_Text.Replace(" ","\t\t\t\t") + "\r\n";
           }
         }
-        int tid = get_taglistID(i);
-        if (tid >= 0) {
+        int taglistID = get_taglistID(i);
+        if (taglistID >= 0) {
           g_clipboardText = g_clipboardText
             + listView1.Items[i].SubItems[ 0].Text + "\t"   // No
             + listView1.Items[i].SubItems[ 1].Text + "\t"   // EPC
@@ -201,7 +201,7 @@ namespace Example {
             + listView1.Items[i].SubItems[ 7].Text + "\t" ; // CHANNEL_INDEX
           
           string ArrayText = "";
-          string ArrayA = taglist[tid].ArrayText.Replace(" ","");
+          string ArrayA = taglist[taglistID].ArrayText.Replace(" ","");
           if (ArrayA.Length <= ARRAY_SIZE) {
             for (int Array_i = 0; Array_i < ArrayA.Length;Array_i++) {
               string Array_1b = ArrayA.Substring(Array_i,1);
