@@ -236,15 +236,15 @@ namespace Tests
                 {
                     Assert.True((bool)program.Get("SensorTag_panel.Visible"));
                     program.Call("startButton_Click", null, EventArgs.Empty);
-                    Assert.True(ProgramUnderTest.WaitFor(() => (string)program.Get("label4.Text") == "温度:24.00c 湿度:60.00% 気圧:1013.5hPa 照度=500lux"));
-                    Assert.Equal("1枚計測済", program.Get("label8.Text"));
+                    Assert.True(ProgramUnderTest.WaitFor(() => (string)program.Get("SensorTag_label.Text") == "温度:24.00c 湿度:60.00% 気圧:1013.5hPa 照度=500lux"));
+                    Assert.Equal("1枚計測済", program.Get("SensorTag_lblCount.Text"));
 
                     // the tag's temperature word changes while it is read (written from the UI thread, as the command panel does)
                     foreach (string[] change in new[] { new[] { "0A28", "26.00" }, new[] { "FF9C", "-1.00" }, new[] { "0960", "24.00" } })
                     {
                         Assert.Equal(0, program.Call("http_get", "/reader/access/write/032setconfig?w_memorybank=3&w_start_word=0&w_writedata=" + change[0] + "&w_writelen_word=1&w_access_password=0"));
                         Assert.Equal(0, program.Call("http_get", "/reader/access/write/037start_1time?async=0"));
-                        Assert.True(ProgramUnderTest.WaitFor(() => ((string)program.Get("label4.Text")).StartsWith("温度:" + change[1] + "c ")), change[1]);
+                        Assert.True(ProgramUnderTest.WaitFor(() => ((string)program.Get("SensorTag_label.Text")).StartsWith("温度:" + change[1] + "c ")), change[1]);
                     }
                     program.Call("stopButton_Click", null, EventArgs.Empty);
                     Assert.True(ProgramUnderTest.WaitFor(() => !Reading(program)));

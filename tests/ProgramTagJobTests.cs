@@ -160,7 +160,7 @@ namespace Tests
                 program.Set("LockPanel_cmbAction.SelectedIndex", 1);                                // ロック
                 Password(program, "LockPanel_TextPass", "11111111");
                 program.Call("LockPanel_OkButton_Click", null, EventArgs.Empty);                   // retried until the ReadPanel is closed
-                Assert.True(ProgramUnderTest.WaitFor(() => (string)program.Get("ReadPanel_ResultText.Text") == "LOCK_ERROR_0004_Invalid_password"));
+                Assert.True(ProgramUnderTest.WaitFor(() => (string)program.Get("ReadPanel_lblResut.Text") == "LOCK_ERROR_0004_Invalid_password"));
                 program.Call("ReadPanel_CloseButton_Click", null, EventArgs.Empty);
                 WaitDone(program, "g_contextMenu6_write_flg");
                 Assert.Contains("[LOCK ] Epc=" + Tag3 + " Type=ユーザメモリ       Action=ロック           access_pass=******** lockResult=LOCK_ERROR", LastAccess(program));
@@ -192,7 +192,7 @@ namespace Tests
                 program.Call("contextMenu7_kill_change_Click", null, EventArgs.Empty);
                 Password(program, "KillPanel_TextKill", "11111111");
                 program.Call("KillPanel_OkButton_Click", null, EventArgs.Empty);                   // retried until the ReadPanel is closed
-                Assert.True(ProgramUnderTest.WaitFor(() => (string)program.Get("ReadPanel_ResultText.Text") == "KILL_ERROR_0004_Invalid_password"));
+                Assert.True(ProgramUnderTest.WaitFor(() => (string)program.Get("ReadPanel_lblResut.Text") == "KILL_ERROR_0004_Invalid_password"));
                 program.Call("ReadPanel_CloseButton_Click", null, EventArgs.Empty);
                 WaitDone(program, "g_contextMenu7_write_flg");
                 Assert.Contains("[KILL ] Epc=" + Tag3 + " killResult=KILL_ERROR_0004_Invalid_password", LastAccess(program));

@@ -100,8 +100,8 @@ namespace Example
             this.ReadPanel_ContinueButton = new Button();
             this.ReadPanel_lblTitle = new Label();
             this.ReadPanel_lblResut = new Label();
-            this.ReadPanel_label3 = new Label();
-            this.ReadPanel_label4 = new Label();
+            this.ReadPanel_lblCount = new Label();
+            this.ReadPanel_lblSuccessCount = new Label();
             this.CmdPanel = new Panel();
             this.CmdPanel_Btn1 = new Button();
             this.CmdPanel_Btn2 = new Button();
@@ -194,7 +194,7 @@ namespace Example
             this.KillPanel_OkButton = new Button();
             this.SensorTag_panel = new Panel();
             this.SensorTag_label = new Label();
-            this.label8 = new Label();
+            this.SensorTag_lblCount = new Label();
             this.panel1 = new Panel();
             this.SetPanel_cmbUsr = new ComboBox();
             this.SetPanel_cmbTid = new ComboBox();
@@ -1205,8 +1205,8 @@ namespace Example
             this.ReadPanel.Controls.Add(this.ReadPanel_ContinueButton);
             this.ReadPanel.Controls.Add(this.ReadPanel_lblTitle);
             this.ReadPanel.Controls.Add(this.ReadPanel_lblResut);
-            this.ReadPanel.Controls.Add(this.ReadPanel_label3);
-            this.ReadPanel.Controls.Add(this.ReadPanel_label4);
+            this.ReadPanel.Controls.Add(this.ReadPanel_lblCount);
+            this.ReadPanel.Controls.Add(this.ReadPanel_lblSuccessCount);
             this.ReadPanel.Location = new Point(26, 240);
             this.ReadPanel.Name = "ReadPanel";
             this.ReadPanel.Size = new Size(570, 200);
@@ -1259,19 +1259,19 @@ namespace Example
             this.ReadPanel_lblResut.Size = new Size(450, 150);
             this.ReadPanel_lblResut.TabIndex = 114;
             // 
-            // ReadPanel_label3
+            // ReadPanel_lblCount
             // 
-            this.ReadPanel_label3.AutoSize = true;
-            this.ReadPanel_label3.Font = new Font("メイリオ", 11.07692F);
-            this.ReadPanel_label3.Location = new Point(20, 47);
-            this.ReadPanel_label3.Name = "ReadPanel_label3";
+            this.ReadPanel_lblCount.AutoSize = true;
+            this.ReadPanel_lblCount.Font = new Font("メイリオ", 11.07692F);
+            this.ReadPanel_lblCount.Location = new Point(20, 47);
+            this.ReadPanel_lblCount.Name = "ReadPanel_lblCount";
             // 
-            // ReadPanel_label4
+            // ReadPanel_lblSuccessCount
             // 
-            this.ReadPanel_label4.AutoSize = true;
-            this.ReadPanel_label4.Font = new Font("メイリオ", 11.07692F);
-            this.ReadPanel_label4.Location = new Point(250, 47);
-            this.ReadPanel_label4.Name = "ReadPanel_label4";
+            this.ReadPanel_lblSuccessCount.AutoSize = true;
+            this.ReadPanel_lblSuccessCount.Font = new Font("メイリオ", 11.07692F);
+            this.ReadPanel_lblSuccessCount.Location = new Point(250, 47);
+            this.ReadPanel_lblSuccessCount.Name = "ReadPanel_lblSuccessCount";
             // 
             // CmdPanel
             // 
@@ -2354,7 +2354,7 @@ namespace Example
             // 
             this.SensorTag_panel.BorderStyle = BorderStyle.FixedSingle;
             this.SensorTag_panel.Controls.Add(this.SensorTag_label);
-            this.SensorTag_panel.Controls.Add(this.label8);
+            this.SensorTag_panel.Controls.Add(this.SensorTag_lblCount);
             this.SensorTag_panel.Location = new Point(112, 273);
             this.SensorTag_panel.Name = "SensorTag_panel";
             this.SensorTag_panel.Size = new Size(899, 100);
@@ -2371,12 +2371,12 @@ namespace Example
             this.SensorTag_label.Size = new Size(0, 41);
             this.SensorTag_label.TabIndex = 36;
             // 
-            // label8
+            // SensorTag_lblCount
             // 
-            this.label8.AutoSize = true;
-            this.label8.Font = new Font("メイリオ", 11.07692F);
-            this.label8.Location = new Point(16, 70);
-            this.label8.Name = "label8";
+            this.SensorTag_lblCount.AutoSize = true;
+            this.SensorTag_lblCount.Font = new Font("メイリオ", 11.07692F);
+            this.SensorTag_lblCount.Location = new Point(16, 70);
+            this.SensorTag_lblCount.Name = "SensorTag_lblCount";
             // 
             // SetPanel_cmbUsr
             // 

@@ -733,7 +733,7 @@ namespace Example
 							Log_WriteLine("http_get() label_text="+label_text);
 
 							this.BeginInvoke((MethodInvoker)delegate{
-								this.label4.Text = label_text;
+								this.SensorTag_label.Text = label_text;
 							});
 						}
 
@@ -784,8 +784,8 @@ namespace Example
 							}
 
 							this.BeginInvoke((MethodInvoker)delegate{
-								this.label4.Text = label_text;
-								this.label8.Text = "" + sensor_taglist.Count + "枚計測済";
+								this.SensorTag_label.Text = label_text;
+								this.SensorTag_lblCount.Text = "" + sensor_taglist.Count + "枚計測済";
 							});
 						}
 

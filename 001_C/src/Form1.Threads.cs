@@ -155,13 +155,13 @@ namespace Example
                 {
                     this.Invoke(new MethodInvoker(delegate
                     {
-                        ReadPanel_label1.Text = "追加書込み： " + g_contextMenu3_write_EPC;
+                        ReadPanel_lblTitle.Text = "追加書込み： " + g_contextMenu3_write_EPC;
 
-                        ReadPanel_label3.Text = "追加書込み回数：" + cnt + "";
+                        ReadPanel_lblCount.Text = "追加書込み回数：" + cnt + "";
 
-                        ReadPanel_ResultText.Text = text;
+                        ReadPanel_lblResut.Text = text;
 
-                        ReadPanel_label4.Text = "成功回数：" + success_cnt + "　失敗回数：" + error_cnt;
+                        ReadPanel_lblSuccessCount.Text = "成功回数：" + success_cnt + "　失敗回数：" + error_cnt;
                     }));
                 }
                 catch
@@ -177,7 +177,7 @@ namespace Example
             {
                 Log_WriteLine("「追加書込み」動作終了");
 
-                ReadPanel_label1.Text = "「追加書込み」動作終了";
+                ReadPanel_lblTitle.Text = "「追加書込み」動作終了";
                 EpcPanel.Enabled = true;
             }));
         }
@@ -224,13 +224,13 @@ namespace Example
                             g_contextMenu4_buf = g_contextMenu4_buf + g_contextMenu4_write_DATA.Substring(j * 4, 4) + " ";
                         }
 
-                        ReadPanel_label1.Text = "ユーザメモリ書込み： " + g_contextMenu4_buf;
+                        ReadPanel_lblTitle.Text = "ユーザメモリ書込み： " + g_contextMenu4_buf;
 
-                        ReadPanel_label3.Text = "ユーザメモリ書込み回数：" + cnt + "";
+                        ReadPanel_lblCount.Text = "ユーザメモリ書込み回数：" + cnt + "";
 
-                        ReadPanel_ResultText.Text = text;
+                        ReadPanel_lblResut.Text = text;
 
-                        ReadPanel_label4.Text = "成功回数：" + success_cnt + "　失敗回数：" + error_cnt;
+                        ReadPanel_lblSuccessCount.Text = "成功回数：" + success_cnt + "　失敗回数：" + error_cnt;
                     }));
                 }
                 catch
@@ -246,7 +246,7 @@ namespace Example
             {
                 Log_WriteLine("「ユーザメモリ書込み」動作終了");
 
-                ReadPanel_label1.Text = "「ユーザメモリ書込み」動作終了";
+                ReadPanel_lblTitle.Text = "「ユーザメモリ書込み」動作終了";
                 UserPanel.Enabled = true;
             }));
         }
@@ -286,13 +286,13 @@ namespace Example
                 {
                     this.Invoke(new MethodInvoker(delegate
                     {
-                        ReadPanel_label1.Text = "タグ保護パスワード書込み： " + g_contextMenu5_write_DATA;
+                        ReadPanel_lblTitle.Text = "タグ保護パスワード書込み： " + g_contextMenu5_write_DATA;
 
-                        ReadPanel_label3.Text = "タグ保護パスワード書込み回数：" + cnt + "";
+                        ReadPanel_lblCount.Text = "タグ保護パスワード書込み回数：" + cnt + "";
 
-                        ReadPanel_ResultText.Text = text;
+                        ReadPanel_lblResut.Text = text;
 
-                        ReadPanel_label4.Text = "成功回数：" + success_cnt + "　失敗回数：" + error_cnt;
+                        ReadPanel_lblSuccessCount.Text = "成功回数：" + success_cnt + "　失敗回数：" + error_cnt;
                     }));
                 }
                 catch
@@ -308,7 +308,7 @@ namespace Example
             {
                 Log_WriteLine("「タグ保護パスワード書込み」動作終了");
 
-                ReadPanel_label1.Text = "「タグ保護パスワード書込み」動作終了";
+                ReadPanel_lblTitle.Text = "「タグ保護パスワード書込み」動作終了";
                 PassPanel.Enabled = true;
             }));
         }
@@ -341,13 +341,13 @@ namespace Example
                 {
                     this.Invoke(new MethodInvoker(delegate
                     {
-                        ReadPanel_label1.Text = "ロック： " + g_contextMenu6_write_Name + " -> " + g_contextMenu6_write_Action;
+                        ReadPanel_lblTitle.Text = "ロック： " + g_contextMenu6_write_Name + " -> " + g_contextMenu6_write_Action;
 
-                        ReadPanel_label3.Text = "ロック回数：" + cnt + "";
+                        ReadPanel_lblCount.Text = "ロック回数：" + cnt + "";
 
-                        ReadPanel_ResultText.Text = text;
+                        ReadPanel_lblResut.Text = text;
 
-                        ReadPanel_label4.Text = "成功回数：" + success_cnt + "　失敗回数：" + error_cnt;
+                        ReadPanel_lblSuccessCount.Text = "成功回数：" + success_cnt + "　失敗回数：" + error_cnt;
                     }));
                 }
                 catch
@@ -363,7 +363,7 @@ namespace Example
             {
                 Log_WriteLine("「ロック」動作終了");
 
-                ReadPanel_label1.Text = "「ロック」動作終了";
+                ReadPanel_lblTitle.Text = "「ロック」動作終了";
                 LockPanel.Enabled = true;
             }));
         }
@@ -398,13 +398,13 @@ namespace Example
                 {
                     this.Invoke(new MethodInvoker(delegate
                     {
-                        ReadPanel_label1.Text = "Killコマンド送信： " + g_contextMenu7_read_EPC;
+                        ReadPanel_lblTitle.Text = "Killコマンド送信： " + g_contextMenu7_read_EPC;
 
-                        ReadPanel_label3.Text = "Killコマンド送信回数：" + cnt + "";
+                        ReadPanel_lblCount.Text = "Killコマンド送信回数：" + cnt + "";
 
-                        ReadPanel_ResultText.Text = text;
+                        ReadPanel_lblResut.Text = text;
 
-                        ReadPanel_label4.Text = "成功回数：" + success_cnt + "　失敗回数：" + error_cnt;
+                        ReadPanel_lblSuccessCount.Text = "成功回数：" + success_cnt + "　失敗回数：" + error_cnt;
                     }));
                 }
                 catch
@@ -420,7 +420,7 @@ namespace Example
             {
                 Log_WriteLine("「Killコマンド送信」動作終了");
 
-                ReadPanel_label1.Text = "「Killコマンド送信」動作終了";
+                ReadPanel_lblTitle.Text = "「Killコマンド送信」動作終了";
                 KillPanel.Enabled = true;
             }));
         }
@@ -458,13 +458,13 @@ namespace Example
                 {
                     this.Invoke(new MethodInvoker(delegate
                     {
-                        ReadPanel_label1.Text = "追加部読出し： " + g_contextMenu3_read_EPC;
+                        ReadPanel_lblTitle.Text = "追加部読出し： " + g_contextMenu3_read_EPC;
 
-                        ReadPanel_label3.Text = "追加部読出し回数：" + cnt + "";
+                        ReadPanel_lblCount.Text = "追加部読出し回数：" + cnt + "";
 
-                        ReadPanel_ResultText.Text = text;
+                        ReadPanel_lblResut.Text = text;
 
-                        ReadPanel_label4.Text = "成功回数：" + success_cnt + "　失敗回数：" + error_cnt;
+                        ReadPanel_lblSuccessCount.Text = "成功回数：" + success_cnt + "　失敗回数：" + error_cnt;
                     }));
                 }
                 catch
@@ -481,7 +481,7 @@ namespace Example
             {
                 Log_WriteLine("「追加部読出し」動作終了");
 
-                ReadPanel_label1.Text = "「追加部読出し」動作終了";
+                ReadPanel_lblTitle.Text = "「追加部読出し」動作終了";
 
                 // 読出し終了でEPC書換パネルに戻る。読出したEPC(PCの次の6ワード)を入力欄に表示する
                 ReadPanel.Visible = false;
@@ -536,13 +536,13 @@ namespace Example
                     
                     this.Invoke(new MethodInvoker(delegate
                     {
-                        ReadPanel_label1.Text = "ユーザメモリ読出し： " + g_contextMenu4_read_EPC;
+                        ReadPanel_lblTitle.Text = "ユーザメモリ読出し： " + g_contextMenu4_read_EPC;
 
-                        ReadPanel_label3.Text = "メモリ読出し回数：" + cnt + "";
+                        ReadPanel_lblCount.Text = "メモリ読出し回数：" + cnt + "";
 
-                        ReadPanel_ResultText.Text = text;
+                        ReadPanel_lblResut.Text = text;
 
-                        ReadPanel_label4.Text = "成功回数：" + success_cnt + "　失敗回数：" + error_cnt;
+                        ReadPanel_lblSuccessCount.Text = "成功回数：" + success_cnt + "　失敗回数：" + error_cnt;
                     }));
                 }
                 catch
@@ -557,7 +557,7 @@ namespace Example
             {
                 Log_WriteLine("「ユーザメモリ読出し」動作終了");
 
-                ReadPanel_label1.Text = "「ユーザメモリ読出し」動作終了";
+                ReadPanel_lblTitle.Text = "「ユーザメモリ読出し」動作終了";
 
                 // 読出し終了でユーザメモリ書換パネルに戻る。読出せたら表示し、OKボタンを書込にする (UserPanel_OkButton_Click 参照)
                 ReadPanel.Visible = false;
@@ -608,13 +608,13 @@ namespace Example
                     
                     this.Invoke(new MethodInvoker(delegate
                     {
-                        ReadPanel_label1.Text = "タグ保護パスワード読出し： " + g_contextMenu5_read_EPC;
+                        ReadPanel_lblTitle.Text = "タグ保護パスワード読出し： " + g_contextMenu5_read_EPC;
 
-                        ReadPanel_label3.Text = "タグ保護パスワード読出し回数：" + cnt + "";
+                        ReadPanel_lblCount.Text = "タグ保護パスワード読出し回数：" + cnt + "";
 
-                        ReadPanel_ResultText.Text = text;
+                        ReadPanel_lblResut.Text = text;
 
-                        ReadPanel_label4.Text = "成功回数：" + success_cnt + "　失敗回数：" + error_cnt;
+                        ReadPanel_lblSuccessCount.Text = "成功回数：" + success_cnt + "　失敗回数：" + error_cnt;
                     }));
                 }
                 catch
@@ -629,7 +629,7 @@ namespace Example
             {
                 Log_WriteLine("「タグ保護パスワード読出し」動作終了");
 
-                ReadPanel_label1.Text = "「タグ保護パスワード読出し」動作終了";
+                ReadPanel_lblTitle.Text = "「タグ保護パスワード読出し」動作終了";
 
                 // 読出し終了でパスワード書換パネルに戻る。読出せたら表示し、OKボタンを書込にする (PassPanel_OkButton_Click 参照)
                 ReadPanel.Visible = false;

@@ -167,10 +167,8 @@ namespace Example
             Label UserPanel_lblMemory;
             Label ReadPanel_lblTitle;
             Label ReadPanel_lblResut;
-            Label ReadPanel_label1 { get { return ReadPanel_lblTitle; } }
-            Label ReadPanel_ResultText { get { return ReadPanel_lblResut; } }
-            Label ReadPanel_label3;
-            Label ReadPanel_label4;
+            Label ReadPanel_lblCount;
+            Label ReadPanel_lblSuccessCount;
             Label EpcPanel_lblTitle;
             Label UserPanel_lblTitle;
             Label UserPanel_lblBytes;
@@ -242,8 +240,7 @@ namespace Example
 
             Panel SensorTag_panel;
             Label SensorTag_label;
-            Label label4 { get { return SensorTag_label; } }
-            Label label8;
+            Label SensorTag_lblCount;
             Panel panel1;
 
             Button SetPanel_btnOthers;
