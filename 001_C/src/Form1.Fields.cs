@@ -113,7 +113,7 @@ namespace Example
         private static string g_kill_password = "";
 
         private static int g_resetModule_exec_flg           = 0;
-        private static int g_lastgeListCnt = 0;
+        private static int g_lastGetListCnt = 0;
         private static bool g_stopButton_stop_req_flg = false;
 
         private static string g_inventory_status_message    = "";

@@ -563,12 +563,11 @@ namespace Example
 		}
 		int http_get(string url, ref string http_result)
 		{
-			object oHttpRequest = null;
 			
 			//		1スレッドのみの動作とするためにロック
 			bool lockTaken = false;
 			try {
-				Monitor.Enter(oHttpRequest = g_http_get_lockObject, ref lockTaken);
+				Monitor.Enter(g_http_get_lockObject, ref lockTaken);
 
 				int response_code=9999;	// 9999 = 想定外の response
 
@@ -685,11 +684,11 @@ namespace Example
 					string count = json_get(http_result , "count");
 					if (g_debug==1) Log_WriteLine("http_get() count=" + count);
 
-					if (int.TryParse(count , out g_lastgeListCnt)==false) return http_get_end(response_code);		// 件数を g_lastgeListCnt に代入する。変換失敗したときは false を返す。
-					if (g_lastgeListCnt > 300) return http_get_end(response_code);	// upload_data[i]は300以下なので。
+					if (int.TryParse(count , out g_lastGetListCnt)==false) return http_get_end(response_code);		// 件数を g_lastGetListCnt に代入する。変換失敗したときは false を返す。
+					if (g_lastGetListCnt > 300) return http_get_end(response_code);	// upload_data[i]は300以下なので。
 
 					int re_search_start=0;	// 探索済みの位置
-					for(int i=1; i<=g_lastgeListCnt; i++) {
+					for(int i=1; i<=g_lastGetListCnt; i++) {
 						string str_i = "x" + string.Format("{0:D3}" , i);		// %03d
 						string new_epc = json_get(http_result , str_i+"Epc" , ref re_search_start);	Log_WriteLine("str_i="+str_i + " Epc="+new_epc);
 						string str_rssi = json_get(http_result , str_i+"Rssi" , ref re_search_start);		if (str_rssi == "") str_rssi = "0";
@@ -821,14 +820,14 @@ namespace Example
 						// tagdata_listに追加する。探索する。
 						if (g_readstatus == 1) update_taglist_from_getlist(new_epc, new_rssi , 0 , new_antenna_port , new_frequency_channel , AccessData , g_Access_0r1e2t3u4i);
 
-					} // for(int i=1; i<=g_lastgeListCnt; i++)
+					} // for(int i=1; i<=g_lastGetListCnt; i++)
 				}
 
 				return http_get_end(response_code);
 
 			}finally{
 				//例外が発生してもスレッドが抜けるときに呼ばれる処理
-				if (lockTaken) Monitor.Exit(oHttpRequest);
+				if (lockTaken) Monitor.Exit(g_http_get_lockObject);
 			}
 		}
 

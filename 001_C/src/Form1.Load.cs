@@ -35,10 +35,9 @@ namespace Example
 			}
 
 			// ログファイルパス
-			String logFile = System.AppDomain.CurrentDomain.BaseDirectory;
 			String exeName = System.AppDomain.CurrentDomain.FriendlyName;
 			exeName = exeName.Substring(0, exeName.IndexOf("."));
-			String logFileName = logFile + Path.GetFileNameWithoutExtension(exeName) + ".log";
+			String logFileName = System.AppDomain.CurrentDomain.BaseDirectory + Path.GetFileNameWithoutExtension(exeName) + ".log";
 			StreamWriter sw = new StreamWriter(logFileName, false, Encoding.GetEncoding("shift_jis"));
 			sw.AutoFlush = true;
 			g_stream_log_sync = TextWriter.Synchronized(sw);

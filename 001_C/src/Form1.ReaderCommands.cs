@@ -178,7 +178,7 @@ namespace Example	//HTTP API サンプルプログラム
             }
         }
         //update_list
-        public static void update_taglist_from_getlist(String Epc, int Rssi, int Phase, int Antenna, int Channel, String Data, int g_Access_0r1e2t3u4i)
+        public static void update_taglist_from_getlist(String Epc, int Rssi, int Phase, int Antenna, int Channel, String Data, int MBank)
         {
             if (g_debug == 1)
                 Log_WriteLine("update_taglist_from_getlist()... Epc=" + Epc + " Data=" + Data);
@@ -196,12 +196,12 @@ namespace Example	//HTTP API サンプルプログラム
 
             if (found == -1)
             {
-                add_1tag(Epc, Rssi, Phase, Antenna, Channel, Data, g_Access_0r1e2t3u4i);
+                add_1tag(Epc, Rssi, Phase, Antenna, Channel, Data, MBank);
                 found = g_taglist_Count - 1;
             }
             else
             {
-                update_1tag(found, Epc, Rssi, Phase, Antenna, Channel, Data, g_Access_0r1e2t3u4i);
+                update_1tag(found, Epc, Rssi, Phase, Antenna, Channel, Data, MBank);
             }
         }
 

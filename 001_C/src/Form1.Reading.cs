@@ -986,7 +986,7 @@ namespace Example
 
                 else if (g_gpio_polling == 3 || g_gpio_polling == 4) {
 
-                    if (g_lastgeListCnt > 0 && g_readstatus == 1) {  //g_readstatus = 0,　startボタン押下後は一覧が残る.
+                    if (g_lastGetListCnt > 0 && g_readstatus == 1) {  //g_readstatus = 0,　startボタン押下後は一覧が残る.
 
                         if (gate_gpo_flg == false) {
                             if (setGpoBulk((g_gpio_polling == 3) ? 1 : 0, -1, -1, -1, -1, -1) == false) {

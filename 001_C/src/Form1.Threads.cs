@@ -707,7 +707,7 @@ namespace Example
         {
             int ActiveCnt = 0;  //リードされたタグ数
             int Total_taglist_Cnt = 0;
-            int g_cnt_per_sec = 0;
+            int cnt_per_sec = 0;
             string lblTotalSeconds_text_x = "";
 
             Log_WriteLine("update_listview1_text() BEGIN taglist.Count=" + g_taglist_Count);
@@ -784,12 +784,12 @@ namespace Example
             Log_WriteLine("update_listview1_text() Total_taglist_Cnt=" + Total_taglist_Cnt + " timespan=" + g_ms_loop_cycle);
             if (g_cnt_per_sec_subSpan[0] + g_cnt_per_sec_subSpan[1] + g_cnt_per_sec_subSpan[2] > 0)
             {
-                g_cnt_per_sec = (g_cnt_per_sec_subCnt[0] + g_cnt_per_sec_subCnt[1] + g_cnt_per_sec_subCnt[2]) * 1000
+                cnt_per_sec = (g_cnt_per_sec_subCnt[0] + g_cnt_per_sec_subCnt[1] + g_cnt_per_sec_subCnt[2]) * 1000
                                 / (g_cnt_per_sec_subSpan[0] + g_cnt_per_sec_subSpan[1] + g_cnt_per_sec_subSpan[2]);       // 平均する
             }
             else
             {
-                g_cnt_per_sec = 0;
+                cnt_per_sec = 0;
             }
 
             if (g_taglist_Count >= 300)
@@ -805,7 +805,7 @@ namespace Example
                 if ((g_UpdateListView_loop_cnt % 2) != 0) return;
             }
 
-            lblTotalSeconds_text_x = "( 経過秒数： " + g_total_sec_host + "秒 )　合計リード数：" + g_total_cnt + "　リード数/秒：" + g_cnt_per_sec;
+            lblTotalSeconds_text_x = "( 経過秒数： " + g_total_sec_host + "秒 )　合計リード数：" + g_total_cnt + "　リード数/秒：" + cnt_per_sec;
             // BeginInvokeで高速化
             this.BeginInvoke(new MethodInvoker(delegate {
                 lock (g_copy_taglist_lockObject) copy_listView1_buf2listView1();
