@@ -5,7 +5,7 @@ set -e
 cd "$(dirname "$0")"
 mode=${1:-http}
 dotnet build HTTPClient_demo.sln -nologo -v q
-out=$PWD/001_C/bin/Debug/net48
+out=$PWD/HTTPClient_demo/bin/Debug/net48
 pids=()
 trap 'kill "${pids[@]}" 2>/dev/null || true' EXIT
 preload=

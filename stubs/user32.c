@@ -1,7 +1,7 @@
-/* Stand-in for the three user32.dll calls of the program (001_C/src/Form1.cs): SetCapture,
+/* Stand-in for the three user32.dll calls of the program (HTTPClient_demo/src/Form1.cs): SetCapture,
  * ReleaseCapture and SendMessage, which its panels' MouseDown handlers use to let Windows drag a panel.
  * Own code. Under Mono on X11 there is no user32; these do nothing, so a panel stays where it is instead of
- * the program dying on a click. Built by 001_C/HTTPClient_demo.csproj into the output folder as User32.dll
+ * the program dying on a click. Built by HTTPClient_demo/HTTPClient_demo.csproj into the output folder as User32.dll
  * and user32.dll (both spellings the program imports), which Mono's DllImport finds there. */
 #include <stdint.h>
 

@@ -22,13 +22,13 @@ namespace Tests
 
         public ProgramUnderTest(params string[] iniChanges)
         {
-            string output = Path.Combine(ModuleLine.RepoRoot, "001_C", "bin", "Debug", "net48");
+            string output = Path.Combine(ModuleLine.RepoRoot, "HTTPClient_demo", "bin", "Debug", "net48");
             Directory.CreateDirectory(Dir);
             foreach (string file in Directory.GetFiles(output))
                 if (file.EndsWith(".dll") || file.EndsWith(".exe") || file.EndsWith(".config")) File.Copy(file, Path.Combine(Dir, Path.GetFileName(file)));
             foreach (string dll in new[] { "Tests.dll", "xunit.core.dll", "xunit.abstractions.dll" })
                 File.Copy(Path.Combine(ModuleLine.RepoRoot, "tests", "bin", "Debug", "net48", dll), Path.Combine(Dir, dll), true);
-            string ini = File.ReadAllText(Path.Combine(ModuleLine.RepoRoot, "001_C", "HTTPClient_demo.ini"));
+            string ini = File.ReadAllText(Path.Combine(ModuleLine.RepoRoot, "HTTPClient_demo", "HTTPClient_demo.ini"));
             foreach (string change in iniChanges)      // "key=value" sets a key, "key" removes it
                 ini = Regex.Replace(ini, "^" + change.Split('=')[0] + "=.*(\n|$)", change.Contains("=") ? change.Replace("$", "$$") + "\n" : "", RegexOptions.Multiline);
             File.WriteAllText(IniPath, ini);

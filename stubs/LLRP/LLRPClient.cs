@@ -1,5 +1,5 @@
 // Stand-in for the LLRP Toolkit (Org.LLRP.LTK.LLRPV1.LLRPClient): own code written from
-// its caller (001_C/src/LlrpClient.cs), not the toolkit.
+// its caller (HTTPClient_demo/src/LlrpClient.cs), not the toolkit.
 // One TCP connection to the reader (stubs/LlrpReader); a socket thread completes the
 // requests by MSG_ID, and a separate event thread raises the report and keepalive events.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for the LLRP Toolkit (Org.LLRP.LTK.LLRPV1 messages): own code written from
-// its callers (001_C/src/LlrpClient.cs and stubs/LlrpReader), not the toolkit.
+// its callers (HTTPClient_demo/src/LlrpClient.cs and stubs/LlrpReader), not the toolkit.
 // A message travels as XML (XmlSerializer, root element = class name) behind a 4-byte
 // big-endian length; ToString() gives the same XML.
 using System;

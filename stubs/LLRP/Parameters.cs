@@ -1,5 +1,5 @@
 // Stand-in for the LLRP Toolkit (Org.LLRP.LTK.LLRPV1 parameters): own code written from
-// its callers (001_C/src/LlrpClient.cs and stubs/LlrpReader), not the toolkit.
+// its callers (HTTPClient_demo/src/LlrpClient.cs and stubs/LlrpReader), not the toolkit.
 // Only the parameters and fields these callers use.
 using System;
 using System.Collections.Generic;

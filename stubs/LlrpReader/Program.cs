@@ -1,5 +1,5 @@
 // Stand-in for the LLRP reader (RWHL2006 model, manufacturer 3158) that the program's
-// LlrpClient talks to: own code written from 001_C/src/LlrpClient.cs.
+// LlrpClient talks to: own code written from HTTPClient_demo/src/LlrpClient.cs.
 // Usage: mono LlrpReader.exe TAGFILE [PORT]   (listens on 127.0.0.1:PORT, default 5084)
 // GPI inputs come from gpi.txt beside TAGFILE, reread at every request: "0 0 0 0 0 0" (ports 1..6).
 using System;

@@ -1,6 +1,6 @@
 // Stand-in for Windows' notepad.exe, with which the program shows its access log search result
 // (Process.Start("notepad.exe", file), which Mono runs from the program's folder): a window showing the
-// file's text. Own code. Built into the program's output folder on Linux by 001_C/HTTPClient_demo.csproj.
+// file's text. Own code. Built into the program's output folder on Linux by HTTPClient_demo/HTTPClient_demo.csproj.
 using System;
 using System.IO;
 using System.Text;

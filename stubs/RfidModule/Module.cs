@@ -1,5 +1,5 @@
 // Stand-in for the UHF RFID module (Impinj Indy register interface): command handling and packets.
-// Own code, written from the callers in 002_LibSource (MineZa.RsClass); byte layouts as its parsers
+// Own code, written from the callers in RsClass/ (MineZa.RsClass); byte layouts as its parsers
 // read them (RsClass.InventoryPackets.cs BytesSendRecv_SETW*, RsClass.ModuleCommands.cs BytesSendRecv2).
 //
 // Host -> module: 8 bytes [0] 00 read / 01 write / 40 UART control, [1] 00, [2..3] register LE,

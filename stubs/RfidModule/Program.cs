@@ -1,5 +1,5 @@
 // Stand-in for the UHF RFID module (Impinj Indy register interface) that MineZa.RsClass drives
-// over a serial port. Own code, written from the library's callers in 002_LibSource.
+// over a serial port. Own code, written from the library's callers in RsClass/.
 // It speaks on stdin/stdout (binary); socat gives it a pty (stubs/line.sh):
 //   socat pty,link=COM3,raw,echo=0 EXEC:"mono RfidModule.exe tags.txt"
 // usage: RfidModule.exe [TAGFILE [STATEDIR]]   TAGFILE default tags.txt, STATEDIR default the

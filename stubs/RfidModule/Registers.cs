@@ -1,5 +1,5 @@
 // Stand-in for the UHF RFID module (Impinj Indy register interface): its register file.
-// Own code, written from the callers in 002_LibSource (MineZa.RsClass).
+// Own code, written from the callers in RsClass/ (MineZa.RsClass).
 // Registers behind a selector register are kept per selector value, so a read after
 // setting the selector returns what was written for that selector.
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for the UHF RFID module (Impinj Indy register interface): the tags in its field.
-// Own code, written from the callers in 002_LibSource (MineZa.RsClass).
+// Own code, written from the callers in RsClass/ (MineZa.RsClass).
 // Tag file (stubs/tags.txt, shared with stubs/LlrpReader): one tag per line,
 //   EPC TID USER ACCESS_PWD KILL_PWD ANTENNA RSSI
 // hex strings (EPC/TID/USER a whole number of 16-bit words, '-' for none), ANTENNA 1-based,
